@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Candlelight.UI;
+
+
+public class TestLogUI : MonoBehaviour
+{
+
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ValidQCM : MonoBehaviour
+{
+    Button button;
+    public Image imageFond;
+
+
+    void Start()
+    {
+        button = GetComponentInChildren<Button>();
+    }
+
+
+    void Update()
+    {
+
+        if (button.interactable == false)
+        {
+            imageFond.enabled = false;
+        }
+    }
+
+}
