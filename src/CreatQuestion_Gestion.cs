@@ -119,6 +119,7 @@ public class CreatQuestion_Gestion : MonoBehaviour
         quizz.Name_Quiz = loginV6.id_login + DateTime.Now.ToString("yyyyMMddHHmmss");
         QuizClass.score_brut = 0f;
         QuizClass.score_final = 0f;
+        gameQCM.indexQ = 0;
         quizz.gestion_Quad = login.GetComponent<Gestion_Quad>();
 
         // This only starts the load; semesters are shown later by GetAndWait_Quizz once

@@ -117,6 +117,7 @@ namespace QuizServer
         private string UrlService(string generation, Dictionary<string, string> f, string b)
         {
             if (generation == "V5") return b + V5 + "loginV5.php";
+            if (Get(f, "what") == "reinit") return b + V6 + "reinitSession_V6.php";
             return b + V6 + (Get(f, "numberSerie") == "demo" ? "loginDemo_V6.php" : "loginV6.php");
         }
 

@@ -135,6 +135,7 @@ namespace UnityEngine
         internal static void Step()
         {
             if (inFrame) return;
+            ProcessDestroys();
             if (pendingLoad >= 0) DoLoad();
             inFrame = true;
             try
