@@ -433,11 +433,6 @@ public class LoginV6 : MonoBehaviour
 
 		id_login=info[5];
 
-        StartCoroutine(pref.get_pref(id_login));
-
-        // Preferences must be loaded before any scene change uses them.
-        yield return new WaitUntil(()=>pref.pref_loaded==true);
-
 		// The last URL part is dropped; "a<url>b<url>" gives ["a","b",""], so two URLs are kept.
 		tabUrl = new string[tabUrlLocal.Length-1];
 
@@ -445,6 +440,11 @@ public class LoginV6 : MonoBehaviour
 		{
 			tabUrl[i]=tabUrlLocal[i];
 		}
+
+        StartCoroutine(pref.get_pref(id_login));
+
+        // Preferences must be loaded before any scene change uses them.
+        yield return new WaitUntil(()=>pref.pref_loaded==true);
 
 		// Goes straight to the quiz only for a single track; "MULTI" or a false flag lists track
 		// buttons instead.
@@ -654,6 +654,12 @@ public class LoginV6 : MonoBehaviour
         LoadLevel("deconnected");
     }
 
+    // A logout destroys Login: its session countdown must not outlive it.
+    void OnDestroy()
+    {
+        AnimationHelper.Cancel(ref animTimer);
+    }
+
 	public void changeBoolFiliere()
 	{
 		changeFiliere = !changeFiliere;
@@ -774,7 +780,14 @@ public class LoginV6 : MonoBehaviour
 
         // tabUrl[12] resets an existing session; the panel is shown only on the exact reply "mail
         // ok".
-        WWW www =new WWW(tabUrl[12], form);
+        // Before a login tabUrl holds only the login URL: the reset URL comes from the URL service.
+        WWWForm formUrl = new WWWForm();
+        formUrl.AddField("numberSerie", numberSerie);
+        formUrl.AddField("what", "reinit");
+        WWW wwwUrl = new WWW(getUrl, formUrl);
+        yield return wwwUrl;
+
+        WWW www =new WWW(wwwUrl.text, form);
         yield return www;
 
         if(www.error != null)
