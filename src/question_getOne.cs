@@ -28,6 +28,7 @@ public class question_getOne : MonoBehaviour
     public void go_QID()
     {
         // int.Parse throws if the input is not a whole number.
+        question = new QuestionClass();
         StartCoroutine(getQCM(int.Parse(input.text)));
     }
 

@@ -48,7 +48,6 @@ namespace Player
             PreviewLabs.PlayerPrefs.Reload();
             Options.Demo = demo;
             RuntimePlatform p = platform == null ? DefaultPlatform : (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform, true);
-            Options.Platform = p.ToString();
             Application.platform = p;
             Dictionary<string, Action> scenes = Scenes();
             if (!scenes.ContainsKey(scene))

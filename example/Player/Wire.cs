@@ -1,8 +1,6 @@
 // Sets serialized fields (private [SerializeField] ones too) as the engine does from a scene file.
 using System;
 using System.Reflection;
-using UnityEngine.Events;
-using UnityEngine.UI;
 
 namespace Player
 {
@@ -10,14 +8,14 @@ namespace Player
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        static FieldInfo Field(Type t, string field)
+        static FieldInfo Field(Type type, string field)
         {
-            for (; t != null; t = t.BaseType)
+            for (Type t = type; t != null; t = t.BaseType)
             {
                 FieldInfo f = t.GetField(field, Flags);
                 if (f != null) return f;
             }
-            throw new MissingFieldException(field);
+            throw new MissingFieldException(type.Name, field);
         }
 
         public static void Set(object component, string field, object value)
@@ -26,16 +24,6 @@ namespace Player
             if (value != null && !f.FieldType.IsInstanceOfType(value) && value is IConvertible)
                 value = Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture);
             f.SetValue(component, value);
-        }
-
-        public static T Get<T>(object component, string field)
-        {
-            return (T)Field(component.GetType(), field).GetValue(component);
-        }
-
-        public static void Click(Button b, Action a)
-        {
-            b.onClick.AddListener(() => a());
         }
     }
 }
