@@ -87,13 +87,13 @@ public class DriveQuestionAffiche : MonoBehaviour
         {
             enonce_HT.gameObject.SetActive(false);
             enonce_TEX.gameObject.SetActive(true);
-            enonce_TEX.text = replaceForTexDraw(question.Enonce);
+            enonce_TEX.text = QuestionGestion.replaceForTexDraw(question.Enonce);
         }
         else
         {
             enonce_HT.gameObject.SetActive(true);
             enonce_TEX.gameObject.SetActive(false);
-            enonce_HT.text = replaceForHypertext(question.Enonce);
+            enonce_HT.text = QuestionGestion.replaceForHypertext(question.Enonce);
         }
 
         for (int i = 0; i < 5; i++)
@@ -109,13 +109,13 @@ public class DriveQuestionAffiche : MonoBehaviour
                 {
                     item_HT[i].gameObject.SetActive(false);
                     item_TEX[i].gameObject.SetActive(true);
-                    item_TEX[i].text = replaceForTexDraw(question.Item[i]);
+                    item_TEX[i].text = QuestionGestion.replaceForTexDraw(question.Item[i]);
                 }
                 else
                 {
                     item_HT[i].gameObject.SetActive(true);
                     item_TEX[i].gameObject.SetActive(false);
-                    item_HT[i].text = replaceForHypertext(question.Item[i]);
+                    item_HT[i].text = QuestionGestion.replaceForHypertext(question.Item[i]);
                 }
             }
             toggleItem[i].isOn = question.ReponseDonnee != null && question.ReponseDonnee.Contains(lettres[i]);
@@ -315,13 +315,13 @@ public class DriveQuestionAffiche : MonoBehaviour
             {
                 justification_HT.gameObject.SetActive(false);
                 justification_TEX.gameObject.SetActive(true);
-                justification_TEX.text = "Justifications: \t" + replaceForTexDraw(question.Justification);
+                justification_TEX.text = "Justifications: \t" + QuestionGestion.replaceForTexDraw(question.Justification);
             }
             else
             {
                 justification_HT.gameObject.SetActive(true);
                 justification_TEX.gameObject.SetActive(false);
-                justification_HT.text = "Justifications: \t" + replaceForHypertext(question.Justification);
+                justification_HT.text = "Justifications: \t" + QuestionGestion.replaceForHypertext(question.Justification);
             }
         }
         toggles_Interactable(!correction);
@@ -364,25 +364,5 @@ public class DriveQuestionAffiche : MonoBehaviour
     private bool itemVide(string item)
     {
         return item == null || item == string.Empty || item == " ";
-    }
-
-    private string replaceForTexDraw(string text)
-    {
-        text = text.Replace("@@", "\r\n");
-        text = text.Replace("<LaTex>", string.Empty);
-        text = text.Replace("é", "{e\\acute}");
-        text = text.Replace("è", "{e\\grave}");
-        text = text.Replace("à", "{a\\grave}");
-        text = text.Replace("ù", "{u\\grave}");
-        text = text.Replace("ê", "{e\\hat}");
-        text = text.Replace("â", "{a\\hat}");
-        text = text.Replace("û", "{u\\hat}");
-        text = text.Replace("ô", "{o\\hat}");
-        return text;
-    }
-
-    private string replaceForHypertext(string text)
-    {
-        return text.Replace("@@", "\r\n");
     }
 }

@@ -259,7 +259,7 @@ public class QuestionGestion : MonoBehaviour
 
 
 
-    private string replaceForTexDraw(string text)
+    public static string replaceForTexDraw(string text)
     {
         text = text.Replace("@@", "\r\n");
         text = text.Replace("<LaTex>", string.Empty);
@@ -274,7 +274,7 @@ public class QuestionGestion : MonoBehaviour
         return text;
     }
 
-    private string replaceForHypertext(string text)
+    public static string replaceForHypertext(string text)
     {
         text = text.Replace("@@", "\r\n");
 
