@@ -21,7 +21,6 @@ namespace UnityEngine
         public string text { get; } = "";
         public byte[] bytes { get; } = new byte[0];
         public string error { get; }
-        public bool isDone => true;
         public override bool keepWaiting => false;
 
         public WWW(string url) : this(url, null) { }

@@ -151,10 +151,8 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         [SerializeField] private float m_Size = 0.2f;
-        [SerializeField] private float m_Value;
 
         public float size { get { return m_Size; } set { m_Size = Math.Clamp(value, 0f, 1f); } }
-        public float value { get { return m_Value; } set { m_Value = Math.Clamp(value, 0f, 1f); } }
     }
 
     public class Dropdown : Selectable
