@@ -104,7 +104,7 @@ public class GestionOption : MonoBehaviour {
 		}
 		else
 		{
-			canvasGestion.indiceAffichage = 9;
+			canvasGestion.affichageParBouton(9);
 		}
 		 
 	}

@@ -16,10 +16,7 @@ public class ValidQCM : MonoBehaviour
     void Update()
     {
 
-        if (button.interactable == false)
-        {
-            imageFond.enabled = false;
-        }
+        imageFond.enabled = button.interactable;
     }
 
 }
