@@ -778,9 +778,8 @@ public class LoginV6 : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("login", login);
 
-        // tabUrl[12] resets an existing session; the panel is shown only on the exact reply "mail
-        // ok".
-        // Before a login tabUrl holds only the login URL: the reset URL comes from the URL service.
+        // The reset page resets an existing session; the panel is shown only on the exact reply "mail
+        // ok". Before a login tabUrl holds only the login URL, so the URL service gives that page.
         WWWForm formUrl = new WWWForm();
         formUrl.AddField("numberSerie", numberSerie);
         formUrl.AddField("what", "reinit");
