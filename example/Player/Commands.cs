@@ -1,7 +1,6 @@
 // The typed commands: what a user does on the screen.
 using System;
 using System.Globalization;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -58,23 +57,7 @@ namespace Player
                 if (!t.interactable) output(name + " is not interactable");
                 else if (!(t.isOn && t.group != null && !t.group.allowSwitchOff)) t.isOn = !t.isOn;
             }
-            else if (!PointerClick(go)) output(name + " has nothing to click");
-        }
-
-        /// <summary>Calls OnPointerClick of a component implementing the EventSystems click handler.</summary>
-        static bool PointerClick(GameObject go)
-        {
-            foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>())
-            {
-                Type handler = m.GetType().GetInterface("IPointerClickHandler");
-                if (handler == null) continue;
-                MethodInfo call = handler.GetMethod("OnPointerClick");
-                object[] args = new object[call.GetParameters().Length];
-                try { call.Invoke(m, args); }
-                catch (TargetInvocationException e) { throw e.InnerException; }
-                return true;
-            }
-            return false;
+            else output(name + " has nothing to click");
         }
 
         /// <summary>Splits "NAME REST" where NAME is "quoted", or the shortest words naming an object with a T.</summary>

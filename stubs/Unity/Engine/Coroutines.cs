@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal object waitFor;
         internal double resumeAt;
         internal long lastFrame = -1;

@@ -161,7 +161,7 @@ namespace UnityEngine
                 if (b.started || !b.onEnabled || b.destroyed) continue;
                 b.started = true;
                 object r = Call(b, "Start");
-                if (r is IEnumerator e && b is MonoBehaviour mb) StartCoroutine(mb, e, null);
+                if (r is IEnumerator e && b is MonoBehaviour mb) StartCoroutine(mb, e);
             }
         }
 
@@ -289,11 +289,13 @@ namespace UnityEngine
         {
             var g = o as GameObject ?? (o as Component)?.go;
             if (g == null) return;
-            g.transform.root.go.kept = true;
+            var t = g.transform;
+            while (t.parentT != null) t = t.parentT;
+            t.go.kept = true;
         }
 
         // ---------- coroutines ----------
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.destroyed || owner.go == null || !owner.go.activeInHierarchy || owner.go.IsPrefab)
@@ -301,7 +303,7 @@ namespace UnityEngine
                 Host.Log("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Advance(c);
             return c;
@@ -323,7 +325,7 @@ namespace UnityEngine
             if (!more) { c.done = true; coroutines.Remove(c); return; }
             object y = c.routine.Current;
             if (y is IEnumerator ie && !(y is CustomYieldInstruction))
-                y = StartCoroutine(c.owner, ie, null);
+                y = StartCoroutine(c.owner, ie);
             if (y is WaitForSeconds w) c.resumeAt = time + w.seconds;
             c.waitFor = y;
         }
@@ -398,7 +400,7 @@ namespace UnityEngine
             map[src] = g;
             var st = (RectTransform)src.transform; var dt = (RectTransform)g.transform;
             dt.position = st.position; dt.localScale = st.localScale;
-            dt.localRotation = st.localRotation; dt.sizeDelta = st.sizeDelta; dt.anchoredPosition = st.anchoredPosition;
+            dt.localRotation = st.localRotation; dt.sizeDelta = st.sizeDelta;
             map[st] = dt;
             foreach (var c in src.components)
             {

@@ -35,8 +35,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Log(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Log(message?.ToString() ?? "Null");
-        public static void LogError(object message) => Host.Log(message?.ToString() ?? "Null");
     }
 
     public static class Screen
@@ -66,15 +64,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
         /// <summary>Loads at the end of the current frame; asked outside a frame, at the start of the next Host.Step.</summary>
         public static void LoadScene(string sceneName) => Engine.RequestLoad(sceneName);
-        public static void LoadScene(int sceneBuildIndex) => Engine.RequestLoad(sceneBuildIndex);
-        public static Scene GetActiveScene() => new Scene { name = Engine.SceneName(Engine.activeScene), buildIndex = Engine.activeScene };
+        public static Scene GetActiveScene() => new Scene { name = Engine.SceneName(Engine.activeScene) };
     }
 }
 

@@ -16,10 +16,10 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
         Texture2D tex;
+        byte[] bytes = new byte[0];
 
         public string url { get; }
         public string text { get; } = "";
-        public byte[] bytes { get; } = new byte[0];
         public string error { get; }
         public override bool keepWaiting => false;
 

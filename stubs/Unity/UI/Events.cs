@@ -13,19 +13,9 @@ namespace UnityEngine.Events
     {
         protected List<Delegate> calls = new List<Delegate>();
 
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
-
         protected void Add(Delegate call)
         {
             if (call != null) calls.Add(call);
-        }
-
-        protected void Remove(Delegate call)
-        {
-            calls.Remove(call);
         }
 
         protected Delegate[] Snapshot()
@@ -46,7 +36,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke()
         {
@@ -61,7 +50,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0)
         {
