@@ -94,6 +94,10 @@ public class GestionRecherche : MonoBehaviour {
 	private void Update()
 	{
 		// Rebuilt every frame from the live criterion rows, so removed rows drop out at once.
+		for (int y = 0; y < champsRef.Count; y++)
+		{
+			critere_Champs[y, 1] = string.Empty;
+		}
 		temp_critere_Champs = new string[critere_Prefab_Tab.Count];
 		for (int i = 0; i < critere_Prefab_Tab.Count; i++)
 		{
