@@ -211,7 +211,7 @@ public class GestionStatPromo : MonoBehaviour
         if (panel == panelEtudiant)
         {
             Button tempButton = tempPrefab.GetComponentInChildren<Button>();
-            tempButton.onClick.AddListener(() => { SwitchToStatPerso(i); });
+            tempButton.onClick.AddListener(() => { SwitchToStatPerso((int)valeurs[i][0]); });
 
             stockPrefabEtudiant[i] = tempPrefab;
         }
