@@ -602,6 +602,8 @@ public class LoginV6 : MonoBehaviour
 		if(animTimer!=null)
 		{
 			AnimationHelper.Cancel(ref animTimer);
+			Destroy(deconnection);
+			init_Deco=false;
 		}
 		
         float timeSeconde = 300.0f;
