@@ -127,7 +127,7 @@ namespace UnityEngine
             all.Clear(); behaviours.Clear(); pendingDestroy.Clear(); coroutines.Clear(); scenes.Clear();
             frame = 0; time = 0; building = false; inFrame = false; pendingLoad = -1; activeScene = -1;
             Application.platform = Application.DefaultPlatform;
-            Screen.orientation = ScreenOrientation.LandscapeLeft;
+            Screen.Reset();
             GUIUtility.systemCopyBuffer = "";
         }
 

@@ -39,8 +39,16 @@ namespace UnityEngine
 
     public static class Screen
     {
-        /// <summary>Settable by the host (player command rotate); LandscapeLeft by default.</summary>
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        static ScreenOrientation? chosen;
+
+        /// <summary>Settable by the host (player command rotate); until then Portrait on Android and IPhonePlayer, LandscapeLeft elsewhere.</summary>
+        public static ScreenOrientation orientation
+        {
+            get => chosen ?? (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft);
+            set => chosen = value;
+        }
+
+        internal static void Reset() => chosen = null;
     }
 
     public static class GUIUtility
