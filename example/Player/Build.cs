@@ -1,5 +1,6 @@
 // Compact helpers the scene builders use to create what a scene file would hold.
 // Inside a Scene_X class (whose Build() method hides this class) write Player.Build.Go(...).
+using Candlelight.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -90,6 +91,18 @@ namespace Player
             Sprite sprite = UnityEngine.Sprite.Create(tex, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
             sprite.name = name;
             return sprite;
+        }
+
+        /// <summary>Gives the HyperTexts under the roots the scene's shared style sheet; fixed texts (tag textFixe) keep their own size.</summary>
+        public static void Styles(HyperTextStyles sheet, params GameObject[] roots)
+        {
+            foreach (GameObject root in roots)
+            {
+                foreach (HyperText h in root.GetComponentsInChildren<HyperText>(true))
+                {
+                    if (h.tag != "textFixe") h.Styles = sheet;
+                }
+            }
         }
 
         /// <summary>Marks go as an asset outside the scene (a prefab).</summary>

@@ -202,8 +202,11 @@ namespace Player.Scenes
             Set(cg, "resultat", res, "creatQuestion", cq, "questionGestion", qgH, "gestionStat", gs, "message", msg, "questionGestionVertical", qgV,
                 "elementAffichage", E, "gestionItem", giH, "gestionItemVertical", giV, "imageattenteRect", attente.transform);
             Set(gm, "questionAffiche", E[5], "questionAfficheHorizontal", E[19]);
-            Set(gt, "canvas", canvas, "baseStyle", styles, "prefab_tab", new[] { uePrefab, chapitrePrefab, resultatPrefab, statPrefab, enTetePrefab,
-                etudiantPrefab, valeurUEPrefab, lignePromoPrefab, photoPrefab, criterePrefab, lignePrefab, filierePrefab });
+            GameObject[] prefabs = { uePrefab, chapitrePrefab, resultatPrefab, statPrefab, enTetePrefab,
+                etudiantPrefab, valeurUEPrefab, lignePromoPrefab, photoPrefab, criterePrefab, lignePrefab, filierePrefab };
+            Set(gt, "canvas", canvas, "baseStyle", styles, "prefab_tab", prefabs);
+            UI.Styles(styles, canvas);
+            UI.Styles(styles, prefabs);
         }
 
         // ---- assets: built once per engine session (kept through scene loads like the engine's assets) ----

@@ -99,6 +99,7 @@ namespace Player.Scenes
             refs.prefab_barreHaute = login.BarreHaute;
             refs.prefab_fenetreOption = Player.Build.Prefab(FenetreOption());
             refs.prefab_Mess = Player.Build.Prefab(Message());
+            Player.Build.Styles(style, canvas, login.BarreHaute, warning, refs.prefab_fenetreOption, refs.prefab_Mess);
         }
 
         static Color C(float r, float g, float b) { return new Color(r, g, b, 1f); }
@@ -106,6 +107,13 @@ namespace Player.Scenes
         internal static GameObject Canvas()
         {
             return Player.Build.Go("Canvas", null);
+        }
+
+        /// <summary>Gives the scene's HyperTexts the shared sheet of the kept Login object (preferences.baseStyle).</summary>
+        internal static void Styles(params GameObject[] roots)
+        {
+            GameObject login = GameObject.Find("Login");
+            if (login != null) Player.Build.Styles(login.GetComponent<preferences>().baseStyle, roots);
         }
 
         /// <summary>A panel Color_gestion colours (tag panel_color).</summary>

@@ -28,6 +28,7 @@ namespace Player.Scenes
             Wire.Set(game, "mess_reload_GO", mess);
             game.driveQuestionAffiche = vertical.GetComponent<DriveQuestionAffiche>();
             canvasGestion.tabElement = new GameObject[] { vertical };
+            Scene_Login2.Styles(canvas, mess);
         }
 
         /// <summary>One question layout holding DriveQuestionAffiche; game is null where there is no quiz (question_getOne).</summary>

@@ -21,6 +21,7 @@ namespace Player.Scenes
 
             GameObject layout = Scene_question_2.BuildLayout("Question", canvas, null);
             viewer.driveQuestionAffiche = layout.GetComponent<DriveQuestionAffiche>();
+            Player.Build.Styles(quad.styleSheet, canvas);
         }
     }
 }

@@ -86,6 +86,7 @@ namespace Player.Scenes
 
             GameObject login = GameObject.Find("Login");
             if (login != null) quad.styleSheet = login.GetComponent<preferences>().baseStyle;
+            Scene_Login2.Styles(canvas);
             gestion.BarreHaute = barre;
             gestion.prefabSemestre = prefabSem;
             gestion.panelSemestre = panelSem.GetComponent<RectTransform>();

@@ -36,6 +36,7 @@ namespace Player.Scenes
             resultats.prefabQ = ligne;
 
             canvasGestion.tabElement = new GameObject[] { contenu };
+            Scene_Login2.Styles(canvas, ligne);
         }
 
         static HyperText Ht(string name, GameObject parent, string text = "")

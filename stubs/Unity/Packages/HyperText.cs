@@ -20,7 +20,13 @@ namespace Candlelight
 
 namespace Candlelight.UI
 {
-    public class HyperText : UnityEngine.UI.Text { }
+    public class HyperText : UnityEngine.UI.Text
+    {
+        public HyperTextStyles Styles { get; set; }
+
+        // With a style sheet, the text takes the sheet's font size.
+        public override int fontSize { get => Styles != null ? Styles.FontSize : base.fontSize; set => base.fontSize = value; }
+    }
 
     public class HyperTextStyles : Object
     {

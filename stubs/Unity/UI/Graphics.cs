@@ -17,7 +17,7 @@ namespace UnityEngine.UI
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public Font font { get { return m_Font; } set { m_Font = value; } }
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+        public virtual int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
     }
 
     public class Image : MaskableGraphic
