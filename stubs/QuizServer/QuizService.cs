@@ -201,6 +201,7 @@ namespace QuizServer
             }
             if (!found) return "Session expiree";
             s.LastSeen = DateTime.UtcNow;
+            Print("session of " + s.Login + " kept alive");
             return "Session ok";
         }
 
@@ -289,6 +290,7 @@ namespace QuizServer
         {
             var now = DateTime.Now;
             var added = new List<string>();
+            scoresV6.RemoveAll(s => s.Quiz == Get(f, "id_quizz"));
             foreach (string entry in Get(f, "questions").Split("<q>", StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] p = entry.Split("<score_q>");
