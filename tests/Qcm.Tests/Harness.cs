@@ -3,7 +3,9 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using UnityEngine;
+using Xunit;
 
 namespace Qcm.Tests
 {
@@ -23,6 +25,7 @@ namespace Qcm.Tests
             Environment.SetEnvironmentVariable("QCM_PLAYERPREFS", PrefsFile);
             server = QuizServer.Server.Start(Port, DataDir());
             Host.Reset();
+            gameQCM.indexQ = 0;
         }
 
         static int FreePort()
@@ -49,7 +52,7 @@ namespace Qcm.Tests
         public Player.Session Start(string scene, bool demo = false, string platform = null)
         {
             Player.Session p = new Player.Session();
-            p.Start(scene, demo, platform);
+            Assert.DoesNotContain("Exception", p.Start(scene, demo, platform));
             return p;
         }
 
@@ -70,6 +73,30 @@ namespace Qcm.Tests
         protected Player.Session Start(string scene, bool demo = false, string platform = null)
         {
             return Server.Start(scene, demo, platform);
+        }
+
+        // What the in-process server printed (its record of results, messages and sessions) while a ran.
+        protected static string ServerLog(Action a)
+        {
+            TextWriter old = Console.Out;
+            StringWriter w = new StringWriter();
+            Console.SetOut(w);
+            try { a(); }
+            finally { Console.SetOut(old); }
+            return w.ToString();
+        }
+
+        // Runs the commands; fails on any logged script exception; returns what they printed.
+        protected static string Do(Player.Session p, params string[] commands)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (string c in commands)
+            {
+                string o = p.Run(c);
+                Assert.DoesNotContain("Exception", o);
+                sb.Append(o);
+            }
+            return sb.ToString();
         }
 
         public void Dispose() { Server.Dispose(); }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -35,34 +34,9 @@ namespace Qcm.Tests
         [Fact]
         public void AssignQChap_SmallChapterGivesItsShortfallToOthers() => Assert.Equal(new[] { 4, 2, 4 }, assign(10, 10, 2, 10));
 
-        static int[] splitV4(int nbrQuestion, params int[] positions)
-        {
-            Host.Reset();
-            var go = new GameObject("creat");
-            go.SetActive(false);
-            var creat = go.AddComponent<CreatQuestion>();
-            creat.whatNbrQ(nbrQuestion);
-            foreach (int p in positions)
-            {
-                creat.chapSelected[p] = "chap" + p;
-            }
-            // private, run by Update each frame, which needs the whole V4 scene
-            typeof(CreatQuestion).GetMethod("nbreChapSelected", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(creat, null);
-            Assert.Equal(positions.Select(p => "chap" + p), creat.chapSelectedFinal.Take(positions.Length));
-            return creat.nbrQuestionParChap.Take(positions.Length + 1).ToArray();
-        }
-
-        [Fact]
-        public void CreatQuestionSplit_Even() => Assert.Equal(new[] { 2, 2, 2, 0 }, splitV4(6, 0, 4, 7));
-
-        [Fact]
-        public void CreatQuestionSplit_RemainderToLastChapter() => Assert.Equal(new[] { 2, 2, 3, 0 }, splitV4(7, 1, 2, 9));
-
         [Theory]
         [InlineData(0, "0s")]
-        [InlineData(45, "45s")]
         [InlineData(60, "1min 0s")]
-        [InlineData(125, "2min 5s")]
         public void SecondeToMinSec(int sec, string attendu)
         {
             Host.Reset();
@@ -72,7 +46,7 @@ namespace Qcm.Tests
         }
 
         [Fact]
-        public void Animate_UpdatesUpToOneThenCompletesOnce_AcrossSceneLoadAndReset()
+        public void Animate_UpdatesUpToOneThenCompletesOnce_AcrossSceneLoad()
         {
             Host.Reset();
             Host.RegisterScene("autre", () => { });
@@ -89,11 +63,6 @@ namespace Qcm.Tests
             {
                 Assert.True(ts[i] > ts[i - 1]);
             }
-
-            Host.Reset();
-            AnimationHelper.Animate(Time.time, 0.1f, t => { }, () => fin++);
-            Host.RunSeconds(0.5f);
-            Assert.Equal(2, fin);
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 using System.Linq;
-using System.Text;
+using System.Text.RegularExpressions;
 using Candlelight.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,35 +10,11 @@ namespace Qcm.Tests
     // The V4 app (scene Login) driven through the player against the stand-in server, one test per job.
     public class V4Tests : PlayerTest
     {
-        // Runs the commands; fails on any logged script exception; returns what they printed.
-        static string Do(Player.Session p, params string[] commands)
-        {
-            StringBuilder sb = new StringBuilder();
-            foreach (string c in commands)
-            {
-                string o = p.Run(c);
-                Assert.DoesNotContain("Exception", o);
-                sb.Append(o);
-            }
-            return sb.ToString();
-        }
-
         static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
-        // What the in-process server printed (its record of results and messages) while a ran.
-        static string ServerLog(System.Action a)
+        Player.Session Login(string user, string mdp, string platform = null)
         {
-            System.IO.TextWriter old = System.Console.Out;
-            System.IO.StringWriter w = new System.IO.StringWriter();
-            System.Console.SetOut(w);
-            try { a(); }
-            finally { System.Console.SetOut(old); }
-            return w.ToString();
-        }
-
-        Player.Session Login(string user, string mdp)
-        {
-            Player.Session p = Start("Login");
+            Player.Session p = Start("Login", platform: platform);
             Do(p, "type Identifiant " + user, "type MotDePasse " + mdp, "click Connexion");
             return p;
         }
@@ -80,6 +56,7 @@ namespace Qcm.Tests
             Assert.Contains("UE(Clone)  \"UE P1 Chimie analytique\"  [x]", Do(p, "click Filiere(Clone)#2", "show"));
             Assert.Equal("Pharmacie", Find<LoginV4>("Login").currentFiliere);
             Assert.True(Find<LoginV4>("Login").multiFiliere);
+            Assert.Contains("Titre  \"Question n°: 1 (Id = ", Do(p, "click Chapitre(Clone)", "click Valider", "wait 1", "show"));
         }
 
         [Fact]
@@ -94,11 +71,11 @@ namespace Qcm.Tests
             Assert.Contains("Valider  \"Valider\"  [button off]\n", s);
             s = Do(p, "click S2", "show");
             Assert.Contains("UE(Clone)  \"UE5 Anatomie\"  [x]", s);
-            Assert.Contains("Label  \"Thorax (1)\"", s);
+            Assert.Contains("Label  \"Thorax (5)\"", s);
             Assert.Equal("UE5 Anatomie", Find<CreatQuestion>("Question").ue);
             s = Do(p, "click S1", "click UE(Clone)#2", "show");
             Assert.Contains("UE(Clone)  \"UE2 Biologie cellulaire\"  [x]", s);
-            Assert.Contains("Label  \"Noyau (1)\"", s);
+            Assert.Contains("Label  \"Noyau (5)\"", s);
             s = Do(p, "click UE(Clone)", "click Chapitre(Clone)/Label", "click Chapitre(Clone)#2", "click Q10", "show");
             Assert.Contains("Chapitre(Clone)  [x]\n        Label  \"Liaisons chimiques (20)\"", s);
             Assert.Contains("Valider  \"Valider\"  [button]  img", s);
@@ -143,6 +120,12 @@ namespace Qcm.Tests
             s = Do(p, "click Suivant", "click Suivant", "click Suivant", "show");
             Assert.Contains("EcranResultats/", s);
             Assert.Equal(20, s.Split("ResultatQ(Clone)").Length - 1);
+
+            // A phone starts in Portrait, the layout the app shows first.
+            p = Login("etudiant1", "pass1", "Android");
+            Do(p, "click Chapitre(Clone)", "click Valider", "wait 1");
+            Assert.Contains("QuestionV/", Do(p, "rotate LandscapeLeft", "show"));
+            Assert.Contains("QuestionH/", Do(p, "rotate Portrait", "show"));
         }
 
         [Fact]
@@ -213,6 +196,10 @@ namespace Qcm.Tests
             Assert.True(s.IndexOf("Nom  \"etudiant1\"") < s.IndexOf("Nom  \"etudiant2\""));
             s = Do(p, "click EnTeteUE(Clone)", "show");
             Assert.True(s.IndexOf("Nom  \"etudiant1\"") > s.IndexOf("Nom  \"etudiant2\""));
+            string premier = Regex.Match(s, "LigneEtudiant\\(Clone\\)/\n *Nom  \"([^\"]*)\"").Groups[1].Value;
+            Do(p, "click VoirStats");
+            Assert.Equal(premier, Find<GestionStat>("Statistiques").loginToTest);
+            Do(p, "click RetourPromo");
             s = Do(p, "click PromoS2", "show");
             Assert.Contains("EnTeteUE(Clone)  \"UE5 Anatomie\"", s);
             Assert.DoesNotContain("ValeurUE(Clone)  \"20 (5)\"", s);
@@ -271,6 +258,8 @@ namespace Qcm.Tests
             Assert.Contains("Champ_id  input \"42\"", s);
             Assert.Contains("Champ_reponse  input \"de\"", s);
             Assert.Contains("EcranRecherche/", Do(p, "click RetourModif", "show"));
+            // A removed row's text is no longer sent.
+            Assert.Contains("NombreResultats  \"Nbr Question: 3\"", Do(p, "click Supprimer#2", "click Rechercher", "show"));
         }
 
         [Fact]
@@ -336,6 +325,10 @@ namespace Qcm.Tests
             Do(p, "click PlusPetit");
             Assert.Equal(20, timer.fontSize);
             Assert.Equal(14, fixe.fontSize);
+            // Texts made after the change follow the shared style sheet.
+            Do(p, "click Options", "click Chapitre(Clone)", "click Valider", "wait 1");
+            Answer(p, false);
+            Assert.Equal(20, Player.Show.Find("ResultatQ(Clone)/Texte").GetComponent<HyperText>().fontSize);
         }
     }
 }

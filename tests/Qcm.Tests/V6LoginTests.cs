@@ -16,10 +16,10 @@ namespace Qcm.Tests
         Player.Session Login(string user = "etudiant1", string mdp = "pass1", bool remember = false)
         {
             Player.Session p = Start("Login2");
-            p.Run("type InputLogin " + user);
-            p.Run("type InputMdp " + mdp);
-            if (remember) p.Run("click RememberMe");
-            p.Run("click Valider");
+            Do(p, "type InputLogin " + user);
+            Do(p, "type InputMdp " + mdp);
+            if (remember) Do(p, "click RememberMe");
+            Do(p, "click Valider");
             return p;
         }
 
@@ -29,15 +29,15 @@ namespace Qcm.Tests
         public void Job1_LoginWithPassword()
         {
             Player.Session p = Login("etudiant1", "faux");
-            Assert.Contains("Incorrect/Text  \"Login ou mot de passe incorrect\"", p.Run("show"));
-            p.Run("type InputMdp pass1");
-            p.Run("click Valider");
+            Assert.Contains("Incorrect/Text  \"Login ou mot de passe incorrect\"", Do(p, "show"));
+            Do(p, "type InputMdp pass1");
+            Do(p, "click Valider");
             Assert.Equal("quizz", Scene);
             Assert.True(GameObject.Find("Login").GetComponent<preferences>().pref_loaded);
 
             p = Login("etudiant2", "pass2");
-            Assert.Contains("Filiere(Clone)  \"Pharmacie\"  [button]", p.Run("show"));
-            p.Run("click Filiere(Clone)#2");
+            Assert.Contains("Filiere(Clone)  \"Pharmacie\"  [button]", Do(p, "show"));
+            Do(p, "click Filiere(Clone)#2");
             Assert.Equal("quizz", Scene);
             Assert.Equal("Pharmacie", GameObject.Find("Login").GetComponent<LoginV6>().currentFiliere);
         }
@@ -47,10 +47,10 @@ namespace Qcm.Tests
         {
             Login();
             Player.Session p = Login();
-            Assert.Contains("Vous êtes déjà connecté", p.Run("show"));
-            Assert.Contains("\"Session fermée : un mail vous a été envoyé\"", p.Run("click DeconnexionForce") + p.Run("show"));
-            p.Run("click Retour");
-            p.Run("click Valider");
+            Assert.Contains("Vous êtes déjà connecté", Do(p, "show"));
+            Assert.Contains("\"Session fermée : un mail vous a été envoyé\"", Do(p, "click DeconnexionForce") + Do(p, "show"));
+            Do(p, "click Retour");
+            Do(p, "click Valider");
             Assert.Equal("quizz", Scene);
         }
 
@@ -61,10 +61,10 @@ namespace Qcm.Tests
             Assert.Equal("quizz", Scene);
             Assert.DoesNotContain("pass1", File.ReadAllText(Server.PrefsFile));
             Player.Session p = Start("Login2");
-            string show = p.Run("show");
+            string show = Do(p, "show");
             Assert.Contains("InputMdp  input \"pass1\"", show);
             Assert.Contains("RememberMe  \"Se souvenir de moi\"  [x]", show);
-            p.Run("click RememberMe");
+            Do(p, "click RememberMe");
             Assert.Contains("InputLogin  input \"\"", Start("Login2").Run("show"));
         }
 
@@ -72,35 +72,36 @@ namespace Qcm.Tests
         public void Job4_Demo()
         {
             Player.Session p = Start("Login2", demo: true);
-            p.Run("type InputEmail pas-un-mail");
-            p.Run("click ValiderDemo");
-            Assert.Contains("InputEmail  input \"ENTREZ_UNE_ADRESSE_EMAIL_!\"", p.Run("show"));
-            p.Run("type InputEmail eleve@exemple.fr");
-            p.Run("click ValiderDemo");
+            Do(p, "type InputEmail pas-un-mail");
+            Do(p, "click ValiderDemo");
+            Assert.Contains("InputEmail  input \"ENTREZ_UNE_ADRESSE_EMAIL_!\"", Do(p, "show"));
+            Do(p, "type InputEmail eleve@exemple.fr");
+            Do(p, "click ValiderDemo");
             Assert.Equal("quizz", Scene);
-            p.Run("click Semestre(Clone)#2");
-            p.Run("click PanelChap/Chapitre(Clone)");
-            p.Run("click PanelChap/Chapitre(Clone)#2");
-            p.Run("click Valider");
-            Assert.Contains("En version démo seul le Semestre 1 est disponible", p.Run("show"));
-            p.Run("click Semestre(Clone)");
-            p.Run("click PanelChap/Chapitre(Clone)");
-            p.Run("click Valider");
+            // A semester switch logs the first commit's KeyNotFoundException (CreatQuestion_Gestion.cs:230) and goes on.
+            Assert.Contains("KeyNotFoundException", p.Run("click Semestre(Clone)#2"));
+            Do(p, "click PanelChap/Chapitre(Clone)");
+            Do(p, "click PanelChap/Chapitre(Clone)#2");
+            Do(p, "click Valider");
+            Assert.Contains("En version démo seul le Semestre 1 est disponible", Do(p, "show"));
+            Assert.Contains("KeyNotFoundException", p.Run("click Semestre(Clone)"));
+            Do(p, "click PanelChap/Chapitre(Clone)");
+            Do(p, "click Valider");
             Assert.Equal("question_2", Scene);
-            p.Run("click BoutonMessage");
-            string show = p.Run("show");
+            Do(p, "click BoutonMessage");
+            string show = Do(p, "show");
             Assert.Contains("TextHaut  \"Problème concernant cette question (", show);
             Assert.Contains("Envoyer  \"Envoyer\"  [button off]", show);
-            p.Run("click Fermer");
+            Do(p, "click Fermer");
             var console = new StringWriter();
             TextWriter avant = Console.Out;
             Console.SetOut(TextWriter.Synchronized(console));
             try
             {
-                for (int i = 0; i < 4; i++) p.Run("click Suivant");
-                p.Run("click Terminer");
-                p.Run("click Question_Resultat(Clone)");
-                p.Run("click Retour_Resultats");
+                for (int i = 0; i < 4; i++) Do(p, "click Suivant");
+                Do(p, "click Terminer");
+                Do(p, "click Question_Resultat(Clone)");
+                Do(p, "click Retour_Resultats");
             }
             finally { Console.SetOut(avant); }
             Assert.Equal("resultats", Scene);
@@ -113,33 +114,38 @@ namespace Qcm.Tests
             Login();
             Player.Session p = Start("Login2", platform: "WebGLPlayer");
             Assert.Equal("quizz", Scene);
-            Assert.Contains("LoginBarreHaute  \"etudiant1\"", p.Run("show"));
+            Assert.Contains("LoginBarreHaute  \"etudiant1\"", Do(p, "show"));
         }
 
         [Fact]
         public void Job6_SessionTimer()
         {
             Player.Session p = Login();
-            p.Run("wait 200");
-            p.Run("click BoutonMessage");
-            p.Run("click Fermer");
-            p.Run("wait 200");
-            Assert.DoesNotContain("Vous allez être déconnecté", p.Run("show"));
-            p.Run("wait 68");
-            Assert.Contains("Vous allez être déconnecté", p.Run("show"));
-            p.Run("click ResterConnecte");
-            p.Run("wait 100");
-            Assert.DoesNotContain("Deconnexion(Clone)", p.Run("show"));
-            p.Run("wait 200");
+            Do(p, "wait 200");
+            Do(p, "click BoutonMessage");
+            Do(p, "click Fermer");
+            Do(p, "wait 200");
+            Assert.DoesNotContain("Vous allez être déconnecté", Do(p, "show"));
+            Do(p, "wait 68");
+            Assert.Contains("Vous allez être déconnecté", Do(p, "show"));
+            Assert.Contains("session of etudiant1 kept alive", ServerLog(() => Do(p, "click ResterConnecte")));
+            Do(p, "wait 100");
+            Assert.Equal("quizz", Scene);
+            Assert.DoesNotContain("Deconnexion(Clone)", Do(p, "show"));
+            Do(p, "wait 170");
+            Assert.Contains("Vous allez être déconnecté", Do(p, "show"));
+            // A keep-alive sent on focus restarts the countdown and takes the warning down.
+            Assert.DoesNotContain("Deconnexion(Clone)", Do(p, "focus off", "focus on", "show"));
+            Do(p, "wait 300");
             Assert.Equal("deconnected", Scene);
             Assert.Null(GameObject.Find("Login"));
-            p.Run("click Recharger");
+            Do(p, "click Recharger");
             Assert.Equal("Login2", Scene);
 
             p = Login("etudiant3", "pass3");
-            p.Run("focus off");
+            Do(p, "focus off");
             PreviewLabs.PlayerPrefs.SetLong("now", LoginV6.getTime() - 302);
-            p.Run("focus on");
+            Do(p, "focus on");
             Assert.Equal("deconnected", Scene);
         }
 
@@ -147,30 +153,30 @@ namespace Qcm.Tests
         public void Job7_QuizBuilder()
         {
             Player.Session p = Login();
-            string show = p.Run("show");
+            string show = Do(p, "show");
             Assert.Contains("\"Semestre 2\"  [ ]", show);
             Assert.Contains("\"UE4 Biostatistiques\"  [ ]", show);
             Assert.Contains("\"Thermochimie (8)\"  [ ]", show);
             Assert.Contains("ImageExamen/Text  \"Examen\"", show);
             Assert.Contains("Valider  \"Nbr question incorrect\"  [button off]", show);
-            p.Run("click Chapitre(Clone)#3");
-            Assert.Contains("Valider  \"Validation\"  [button]", p.Run("show"));
-            p.Run("click Q10");
-            Assert.Contains("Valider  \"Nbr question incorrect\"", p.Run("show"));
-            p.Run("click UE(Clone)#2");
-            show = p.Run("show");
-            Assert.Contains("\"Membrane (1)\"", show);
+            Do(p, "click Chapitre(Clone)#3");
+            Assert.Contains("Valider  \"Validation\"  [button]", Do(p, "show"));
+            Do(p, "click Q10");
+            Assert.Contains("Valider  \"Nbr question incorrect\"", Do(p, "show"));
+            Do(p, "click UE(Clone)#2");
+            show = Do(p, "show");
+            Assert.Contains("\"Membrane (5)\"", show);
             Assert.DoesNotContain("Thermochimie", show);
-            p.Run("click UE(Clone)");
-            p.Run("click Version");
-            show = p.Run("show");
+            Do(p, "click UE(Clone)");
+            Do(p, "click Version");
+            show = Do(p, "show");
             Assert.Contains("TextChapitre  \"Colles/Concours\"", show);
             Assert.Contains("SliderNbrQ  slider", show);
             Assert.DoesNotContain("Q10", show);
-            p.Run("click Chapitre(Clone)");
-            p.Run("set SliderNbrQ 7");
-            Assert.Contains("QSelected  \"7\"", p.Run("show"));
-            p.Run("click Valider");
+            Do(p, "click Chapitre(Clone)");
+            Do(p, "set SliderNbrQ 7");
+            Assert.Contains("QSelected  \"7\"", Do(p, "show"));
+            Do(p, "click Valider");
             Assert.Equal("question_2", Scene);
             Assert.Equal(7, GameObject.Find("Login").GetComponent<LoginV6>().quizz.questionTab.Length);
         }
@@ -179,20 +185,20 @@ namespace Qcm.Tests
         public void Job10_TopBar()
         {
             Player.Session p = Login();
-            Assert.Contains("Timer  \"<quad class=\"timeron\"> \"", p.Run("click Timer") + p.Run("show"));
-            p.Run("click BoutonOption");
-            Assert.Contains("FenetreOption(Clone)", p.Run("show"));
-            p.Run("click BoutonMessage");
-            string show = p.Run("show");
+            Assert.Contains("Timer  \"<quad class=\"timeron\"> \"", Do(p, "click Timer") + Do(p, "show"));
+            Do(p, "click BoutonOption");
+            Assert.Contains("FenetreOption(Clone)", Do(p, "show"));
+            Do(p, "click BoutonMessage");
+            string show = Do(p, "show");
             Assert.DoesNotContain("FenetreOption(Clone)", show);
             Assert.DoesNotContain("PanelQuizz", show);
             Assert.Contains("TextHaut  \"Problème/Question concernant l'application\"", show);
-            Assert.Contains("Message vide!", p.Run("click Envoyer"));
-            p.Run("type InputMessage Une question");
-            p.Run("click Envoyer");
-            Assert.Contains("Message envoyé aux référents", p.Run("show"));
-            p.Run("click Fermer");
-            Assert.Contains("PanelQuizz", p.Run("show"));
+            Assert.Contains("Message vide!", Do(p, "click Envoyer"));
+            Do(p, "type InputMessage Une question");
+            Do(p, "click Envoyer");
+            Assert.Contains("Message envoyé aux référents", Do(p, "show"));
+            Do(p, "click Fermer");
+            Assert.Contains("PanelQuizz", Do(p, "show"));
         }
 
         [Fact]
@@ -200,26 +206,26 @@ namespace Qcm.Tests
         {
             Player.Session p = Login();
             Text chap = Get<Text>("TextChapitre"), fixe = Get<Text>("PanelQuizz/Titre");
-            p.Run("click BoutonOption");
-            Assert.Contains("ToggleMail  \"Recevoir les résultats par mail\"  [x]", p.Run("show"));
-            p.Run("click PlusGrand");
+            Do(p, "click BoutonOption");
+            Assert.Contains("ToggleMail  \"Recevoir les résultats par mail\"  [x]", Do(p, "show"));
+            Do(p, "click PlusGrand");
             Assert.Equal(18, chap.fontSize);
             Assert.NotEqual(18, fixe.fontSize);
-            p.Run("click ToggleCorrection");
-            p.Run("click ToggleMail");
-            p.Run("click Enregistrer");
-            Assert.Contains("PrefOK/Text  \"Préférences enregistrées\"", p.Run("show"));
-            p.Run("click SeDeconnecter");
-            p.Run("wait 300");
+            Do(p, "click ToggleCorrection");
+            Do(p, "click ToggleMail");
+            Do(p, "click Enregistrer");
+            Assert.Contains("PrefOK/Text  \"Préférences enregistrées\"", Do(p, "show"));
+            Do(p, "click SeDeconnecter");
+            Do(p, "wait 300");
             Assert.Equal("Login2", Scene);
-            p.Run("type InputLogin etudiant1");
-            p.Run("type InputMdp pass1");
-            p.Run("click Valider");
+            Do(p, "type InputLogin etudiant1");
+            Do(p, "type InputMdp pass1");
+            Do(p, "click Valider");
             Assert.Equal("quizz", Scene);
             preferences pref = GameObject.Find("Login").GetComponent<preferences>();
             Assert.Equal(18, pref.fontSize);
             Assert.False(pref.mail_bool);
-            Assert.Contains("ImageEntrainement/Text  \"Entraînement\"", p.Run("show"));
+            Assert.Contains("ImageEntrainement/Text  \"Entraînement\"", Do(p, "show"));
         }
 
         [Fact]
@@ -227,9 +233,9 @@ namespace Qcm.Tests
         {
             Login();
             Color_gestion c = GameObject.Find("Login").GetComponent<Color_gestion>();
-            Assert.Equal(c.fond_bleu, Get<Image>("Fond").color);
-            Assert.Equal(c.fond_vert_fonce, Get<Image>("PanelChapitres").color);
-            Assert.Equal(c.boutton_orange, Get<Image>("Valider").color);
+            Assert.Equal(c.option1[2], Get<Image>("Fond").color);
+            Assert.Equal(c.option1[1], Get<Image>("PanelChapitres").color);
+            Assert.Equal(c.option1[4], Get<Image>("Valider").color);
         }
     }
 }

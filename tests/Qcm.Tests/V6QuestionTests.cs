@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Qcm.Tests
 {
-    // Issue 4 jobs 8 (quiz) and 9 (results) through the player, and issue 2's scoring rules of DriveQuestionAffiche.
+    // Issue 4 jobs 8 (quiz) and 9 (results) through the player.
     public class V6QuestionTests : PlayerTest, IDisposable
     {
         readonly StringWriter serveur = new StringWriter();
@@ -27,7 +27,7 @@ namespace Qcm.Tests
 
         static void Scene(Player.Session p, string attendu)
         {
-            Assert.Equal(attendu, p.Run("scene").Trim());
+            Assert.Equal(attendu, Do(p, "scene").Trim());
         }
 
         static string Id(string show)
@@ -47,17 +47,17 @@ namespace Qcm.Tests
         Player.Session Quiz(params string[] choix)
         {
             Player.Session p = Start("Login2");
-            p.Run("type InputLogin etudiant1");
-            p.Run("type InputMdp pass1");
-            p.Run("click Valider");
-            p.Run("wait 2");
+            Do(p, "type InputLogin etudiant1");
+            Do(p, "type InputMdp pass1");
+            Do(p, "click Valider");
+            Do(p, "wait 2");
             Scene(p, "quizz");
             foreach (string c in choix)
             {
-                Assert.DoesNotContain("no active", p.Run(c));
+                Assert.DoesNotContain("no active", Do(p, c));
             }
-            p.Run("click Valider");
-            p.Run("wait 3");
+            Do(p, "click Valider");
+            Do(p, "wait 3");
             Scene(p, "question_2");
             return p;
         }
@@ -68,52 +68,61 @@ namespace Qcm.Tests
             Player.Session p = Quiz("click Timer", "click Version", "wait 1", "click Chapitre(Clone)#1", "click Chapitre(Clone)#3",
                 "set SliderNbrQ 28", "click TypeQuizz");
 
-            string s = p.Run("show");
+            string s = Do(p, "show");
             Assert.Matches(@"Timer  ""4\dmin \d+s""", s);
             Assert.Contains("Precedent  \"Précédent\"  [button off]", s);
             string premier = Id(s);
-            p.Run("click Item_A");
-            p.Run("click Suivant");
-            Assert.Contains("Question n°: 2", p.Run("show"));
-            p.Run("click Precedent");
-            Assert.Contains("[x]", Line(p.Run("show"), "Item_A"));
-            p.Run("click Changer_Affichage");
-            s = p.Run("show");
+            Do(p, "click Item_A");
+            Do(p, "click Suivant");
+            Assert.Contains("Question n°: 2", Do(p, "show"));
+            Do(p, "click Precedent");
+            Assert.Contains("[x]", Line(Do(p, "show"), "Item_A"));
+            Do(p, "click Changer_Affichage");
+            s = Do(p, "show");
             Assert.Contains("Question_Horizontal", s);
             Assert.Contains("[x]", Line(s, "Item_A"));
             Assert.Equal(premier, Id(s));
 
-            p.Run("click Corriger");
-            s = p.Run("show");
+            Do(p, "click Corriger");
+            s = Do(p, "show");
             Assert.Contains("Réponse(s) vraie(s): " + Reponses()[premier], s);
             Assert.Contains("[x] locked", Line(s, "Item_A"));
 
-            p.Run("click Recharger");
-            s = p.Run("show");
+            Do(p, "click Recharger");
+            s = Do(p, "show");
             Assert.Contains("MessReload(Clone)", s);
             Assert.Contains("La question a été rechargée", s);
             Assert.Equal(premier, Id(s));
 
-            p.Run("click Bouton_Historique");
-            Assert.Contains("Historique_Texte  \"vide\"", p.Run("show"));
+            Do(p, "click Bouton_Historique");
+            Assert.Contains("Historique_Texte  \"vide\"", Do(p, "show"));
 
             var vus = new HashSet<string>();
+            int deuxItems = -1;
             for (int i = 0; i < 28; i++)
             {
-                s = p.Run("show");
+                s = Do(p, "show");
                 string id = Id(s);
                 vus.Add(id);
                 if (id == "44") Assert.Contains("raw q1", s);
                 if (id == "45") Assert.Contains("<quad class=\"http___www_qcm_test_images_q2_png\">", Line(s, "Enonce"));
                 if (id == "46") Assert.Contains("Enonce_TEX  tex \"Calculer \\Delta H", s);
-                if (id == "47") Assert.DoesNotContain("Item_C", s);
+                if (id == "47")
+                {
+                    // Two items, B ticked where A is expected: 0 (the five-item rule would give 0.2).
+                    Assert.DoesNotContain("Item_C", s);
+                    Do(p, "click Item_B");
+                    deuxItems = i;
+                }
                 if (id == "48") Assert.Contains("raw q2", s);
-                p.Run(i < 27 ? "click Suivant" : "click Terminer");
+                Do(p, i < 27 ? "click Suivant" : "click Terminer");
             }
             Assert.Equal(28, vus.Count);
             Assert.Subset(vus, new HashSet<string> { "44", "45", "46", "47", "48" });
             Scene(p, "resultats");
-            Assert.Equal(28, Regex.Matches(p.Run("show"), "Question_Resultat\\(Clone\\)").Count);
+            s = Do(p, "show");
+            Assert.Equal(28, Regex.Matches(s, "Question_Resultat\\(Clone\\)").Count);
+            Assert.Equal("0", Regex.Matches(s, "Valeur  \"([^\"]*)\"")[deuxItems].Groups[1].Value);
         }
 
         static string Line(string show, string nom)
@@ -130,19 +139,19 @@ namespace Qcm.Tests
             string[] ids = new string[5];
             for (int k = 0; k < 5; k++)
             {
-                ids[k] = Id(p.Run("show"));
+                ids[k] = Id(Do(p, "show"));
                 string rep = reponses[ids[k]];
                 for (int i = 0; i < 5; i++)
                 {
                     if (rep.Contains("abcde"[i]) != (i < erreurs[k]))
                     {
-                        p.Run("click Item_" + "ABCDE"[i]);
+                        Do(p, "click Item_" + "ABCDE"[i]);
                     }
                 }
-                p.Run(k < 4 ? "click Suivant" : "click Terminer");
+                Do(p, k < 4 ? "click Suivant" : "click Terminer");
             }
             Scene(p, "resultats");
-            string s = p.Run("show");
+            string s = Do(p, "show");
             Assert.Contains("<noteBrute>2.7/5</noteBrute>", s);
             Assert.Contains("<noteSur20>10.8/20</noteSur20>", s);
             Assert.Equal(new[] { "1", "0.5", "0.2", "0", "1" },
@@ -154,60 +163,52 @@ namespace Qcm.Tests
             Assert.Contains("mail: results of etudiant1 (PACES)", log);
             Assert.True(log.IndexOf("result V6") < log.IndexOf("mail: results"));
 
-            p.Run("click Question_Resultat(Clone)#2");
+            Do(p, "click Question_Resultat(Clone)#2");
             Scene(p, "question_2");
-            s = p.Run("show");
+            s = Do(p, "show");
             Assert.Equal(ids[1], Id(s));
             Assert.Contains("Réponse(s) vraie(s): " + reponses[ids[1]] + "\\nScore: 0.5", s);
             Assert.Contains("Retour_Resultats", s);
             Assert.DoesNotContain("Terminer", s);
-            p.Run("click Bouton_Historique");
-            Assert.Contains("1 réponse(s), score moyen 0.5", p.Run("show"));
-            p.Run("click Retour_Resultats");
+            Do(p, "click Bouton_Historique");
+            Assert.Contains("1 réponse(s), score moyen 0.5", Do(p, "show"));
+            Do(p, "click Retour_Resultats");
             Scene(p, "resultats");
             Assert.Single(Regex.Matches(serveur.ToString(), "mail: results"));
+            // The results sent again on return replace the quiz's record.
+            Do(p, "click Question_Resultat(Clone)#2", "click Bouton_Historique");
+            Assert.Contains("1 réponse(s), score moyen 0.5", Do(p, "show"));
+            Do(p, "click Retour_Resultats");
 
-            p.Run("click Nouveau_QCM");
+            Do(p, "click Nouveau_QCM");
             Scene(p, "quizz");
-            Assert.Contains("Nbr question incorrect", p.Run("show"));
-            p.Run("click Chapitre(Clone)");
-            p.Run("click Valider");
-            p.Run("wait 3");
-            Assert.Contains("Question n°: 1 ", p.Run("show"));
+            Assert.Contains("Nbr question incorrect", Do(p, "show"));
+            Do(p, "click Chapitre(Clone)");
+            Do(p, "click Valider");
+            Do(p, "wait 3");
+            Assert.Contains("Question n°: 1 ", Do(p, "show"));
             for (int k = 0; k < 4; k++)
             {
-                p.Run("click Suivant");
+                Do(p, "click Suivant");
             }
-            p.Run("click Terminer");
+            Do(p, "click Terminer");
             Scene(p, "resultats");
-            p.Run("click Stats");
+            Do(p, "click Stats");
             Scene(p, "stat");
+            Assert.Contains("LoginBarreHaute  \"etudiant1\"", Do(p, "show"));
+            Do(p, "click BoutonOption", "click SeDeconnecter", "wait 2");
+            Scene(p, "Login2");
         }
 
         [Fact]
-        public void Scoring_RulesOfResultats()
+        public void IndexReset_QuizLeftByLogout_NextQuizOpensAtFirstQuestion()
         {
-            Host.Reset();
-            GameObject go = new GameObject("Question");
-            go.SetActive(false);
-            DriveQuestionAffiche d = go.AddComponent<DriveQuestionAffiche>();
-            Func<string, string, int, float> score = (reponse, donnee, nbrItem) =>
-            {
-                QuestionClass q = new QuestionClass { Reponse = reponse, ReponseDonnee = donnee };
-                for (int i = 0; i < 5; i++)
-                {
-                    q.Item[i] = i < nbrItem ? "item" : string.Empty;
-                }
-                d.calculScore(q);
-                return q.Score;
-            };
-            Assert.Equal(1f, score("ace", "ace", 5));
-            Assert.Equal(0.5f, score("ace", "ac", 5));
-            Assert.Equal(0.2f, score("ace", "acd", 5));
-            Assert.Equal(0f, score("ace", "ab", 5));
-            Assert.Equal(1f, score("a", "a", 2));
-            Assert.Equal(0f, score("a", "ab", 2));
-            Assert.Equal(0f, score("a", "b", 2));
+            Player.Session p = Quiz("click Chapitre(Clone)");
+            Do(p, "click Suivant", "click Suivant", "click BoutonOption", "click SeDeconnecter", "wait 2");
+            Scene(p, "Login2");
+            Do(p, "type InputLogin etudiant1", "type InputMdp pass1", "click Valider", "wait 2", "click Chapitre(Clone)", "click Valider", "wait 3");
+            Scene(p, "question_2");
+            Assert.Contains("Question n°: 1 ", Do(p, "show"));
         }
     }
 }

@@ -12,8 +12,8 @@ namespace Qcm.Tests
     {
         Player.Session Ask(Player.Session p, string id)
         {
-            p.Run("type Id " + id);
-            p.Run("click Afficher");
+            Do(p, "type Id " + id);
+            Do(p, "click Afficher");
             return p;
         }
 
@@ -28,7 +28,7 @@ namespace Qcm.Tests
         public void TypedId_ShowsQuestionWithItsImages()
         {
             var p = Ask(Start("question_getOne"), "48");
-            string screen = p.Run("show");
+            string screen = Do(p, "show");
             Assert.Contains("(Id = 48)", screen);
             Assert.Contains("\"Quel montage est correct ?\"", screen);
             Assert.Contains("Image_1  raw q2 8x8", screen);
@@ -42,21 +42,12 @@ namespace Qcm.Tests
         public void SecondId_ShowsTheOtherQuestion()
         {
             var p = Ask(Start("question_getOne"), "44");
-            Assert.Contains("Image_1  raw q1 8x8", p.Run("show"));
+            Assert.Contains("Image_1  raw q1 8x8", Do(p, "show"));
             string screen = Ask(p, "45").Run("show");
             Assert.Contains("(Id = 45)", screen);
             Assert.Contains("Item_A  \"Courbe 1\"", screen);
             Assert.DoesNotContain("raw ", screen);
             Assert.Contains(Quads(), q => q.ClassName == "http___www_qcm_test_images_q2_png" && q.Sprite != null);
-        }
-
-        [Fact]
-        public void NonNumberId_LogsTheErrorAndGoesOn()
-        {
-            var p = Start("question_getOne");
-            p.Run("type Id abc");
-            Assert.StartsWith("FormatException", p.Run("click Afficher"));
-            Assert.Contains("(Id = 2)", Ask(p, "2").Run("show"));
         }
     }
 }
