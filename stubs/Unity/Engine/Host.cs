@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        /// <summary>Where Debug.Log, print, LogError, script exceptions, OpenURL and ExternalEval lines go. Not changed by Reset.</summary>
+        /// <summary>Where Debug.Log, print, script exceptions, OpenURL and ExternalEval lines go. Not changed by Reset.</summary>
         public static Action<string> Log = Console.WriteLine;
 
         /// <summary>Registers a scene builder; registration order is the build index (Application.LoadLevel(int)).</summary>
