@@ -226,7 +226,7 @@ public class LoginV6 : MonoBehaviour
     }
     /// <summary>
     /// Waits for the URL list, then asks the server for the current session; a page reading
-    /// "failed" or empty HTML retries without limit.
+    /// "failed" or empty HTML retries without limit, an error or no session shows the login form.
     /// </summary>
     IEnumerator getSessionV6()
     {
@@ -245,6 +245,8 @@ public class LoginV6 : MonoBehaviour
         if(www.error != null)
         {
             Debug.Log(www.error.ToString());
+            switchPanelLogin(1);
+            affich_Button_Valid();
         }
         else if(www.text != "failed" && www.text!="<HTML></HTML> ()")
         {
@@ -260,6 +262,8 @@ public class LoginV6 : MonoBehaviour
             {
                 autreEssaie=true;
                 gettingLogin=false;
+                switchPanelLogin(1);
+                affich_Button_Valid();
             }
 
         }
@@ -642,6 +646,9 @@ public class LoginV6 : MonoBehaviour
 	{
 		Destroy(deconnection);
 		init_Deco=false;
+		// The countdown starts again at once: it must not run on behind the removed warning, and a
+		// demo sends no keep-alive whose reply would restart it.
+		startTimerSeesion();
 		start_updateSession();
 	}
 

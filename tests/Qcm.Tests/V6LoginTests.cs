@@ -111,8 +111,13 @@ namespace Qcm.Tests
         [Fact]
         public void Job5_WebGLRestoresSession()
         {
-            Login();
+            // No open session: the login form is shown instead.
             Player.Session p = Start("Login2", platform: "WebGLPlayer");
+            Do(p, "type InputLogin etudiant3", "type InputMdp pass3", "click Valider");
+            Assert.Equal("quizz", Scene);
+
+            Login();
+            p = Start("Login2", platform: "WebGLPlayer");
             Assert.Equal("quizz", Scene);
             Assert.Contains("LoginBarreHaute  \"etudiant1\"", Do(p, "show"));
         }
@@ -147,6 +152,11 @@ namespace Qcm.Tests
             PreviewLabs.PlayerPrefs.SetLong("now", LoginV6.getTime() - 302);
             Do(p, "focus on");
             Assert.Equal("deconnected", Scene);
+
+            // A demo sends no keep-alive: the button itself starts the countdown again.
+            p = Start("Login2", demo: true);
+            Do(p, "type InputEmail eleve@exemple.fr", "click ValiderDemo", "wait 272", "click ResterConnecte", "wait 60");
+            Assert.Equal("quizz", Scene);
         }
 
         [Fact]
