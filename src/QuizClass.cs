@@ -425,10 +425,12 @@ public class QuizClass : MonoBehaviour
 
         }
 
-        // i is never incremented, so the loop ends only when extra_Q reaches 0. If the selected
-        // chapters together hold fewer questions than requested, it never ends.
-        for (int i = 0; i < extra_Q;)
+        // i keeps extra_Q from before each pass, so the loop ends after a pass that places nothing:
+        // extra_Q is 0, or every chapter is full. If the selected chapters together hold fewer
+        // questions than requested, the quiz is cut to what they hold.
+        for (int i = -1; i != extra_Q;)
         {
+            i = extra_Q;
             foreach (var elem in chap_Selected_List)
             {
                 ChapitreClass chap_tempInstance = semestre_Dico[Sem_Selected].ue_Dico[Ue_Selected].chap_Dico[elem];
@@ -444,6 +446,7 @@ public class QuizClass : MonoBehaviour
                 }
             }
         }
+        NbreQuestion_Quiz -= extra_Q;
     }
 
     /// <summary>
