@@ -442,6 +442,8 @@ public class CreatQuestion_Gestion : MonoBehaviour
         {
             panel_bouton_NbreQ.SetActive(false);
             panel_Slider.SetActive(true);
+            // The count shown is the slider's, not one picked with the chapter buttons.
+            quizz.NbreQuestion_Quiz = (int)slider_nbr_Q.value;
         }
     }
 
@@ -490,7 +492,7 @@ public class CreatQuestion_Gestion : MonoBehaviour
         int value = (int)valueF;
         Q_Selected.text = value.ToString();
         quizz.NbreQuestion_Quiz = value;
-        if (quizz.NbrQuestionDisponible > 20)
+        if (quizz.NbrQuestionDisponible != 0)
         {
             Q_Max.text = quizz.NbrQuestionDisponible.ToString();
         }
@@ -601,9 +603,8 @@ public class CreatQuestion_Gestion : MonoBehaviour
         float time = 120;
         animTimer = AnimationHelper.Animate(Time.time, time, (float t) =>
         {
-                // Lerps up to 30 while Scrollbar.size keeps itself within 0–1, so the bar looks
-                // full after about 4 seconds.
-                slider.size = Mathf.Lerp(0f, 30.0f, t);
+                // Lerps up to 1, a full Scrollbar.size, so the bar fills over the 120 seconds.
+                slider.size = Mathf.Lerp(0f, 1.0f, t);
         }, () =>
         {
             affich_erreur_loadingQ();

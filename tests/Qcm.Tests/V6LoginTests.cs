@@ -183,6 +183,9 @@ namespace Qcm.Tests
             Assert.Contains("TextChapitre  \"Colles/Concours\"", show);
             Assert.Contains("SliderNbrQ  slider", show);
             Assert.DoesNotContain("Q10", show);
+            // The slider's 5, not the 10 picked before, is checked against "Colle 2 (6)".
+            Assert.Contains("Valider  \"Validation\"  [button]", Do(p, "click Chapitre(Clone)#3", "show"));
+            Do(p, "click Chapitre(Clone)#3");
             Do(p, "click Chapitre(Clone)");
             Do(p, "set SliderNbrQ 7");
             Assert.Contains("QSelected  \"7\"", Do(p, "show"));
