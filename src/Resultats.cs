@@ -73,6 +73,10 @@ public class Resultats : MonoBehaviour
 
         for (int i = 0; i < l; i++)
         {
+            for (int j = 0; j < 5; j++)
+            {
+                reponsesAttendus[i, j] = false;
+            }
             if (creatQuestion.tableauQuestions[i, 10].IndexOf("a") != -1)
             {
                 reponsesAttendus[i, 0] = true;
@@ -103,6 +107,7 @@ public class Resultats : MonoBehaviour
     {
         for (int i = 0; i < l; i++)
         {
+            resultat[i, 0] = 0;
             for (int j = 0; j < 5; j++)
             {
                 if (reponsesEtudiant[i, j] != reponsesAttendus[i, j])
@@ -163,6 +168,7 @@ public class Resultats : MonoBehaviour
             }
         }
 
+        score = 0;
         for (int i = 0; i < l; i++)
         {
             score += resultat[i, 1];

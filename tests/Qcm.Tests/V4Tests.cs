@@ -151,6 +151,13 @@ namespace Qcm.Tests
             Assert.Contains("ItemA  \"Proposition A\"  [ ] locked", s);
             Assert.Contains("RetourResultats", s);
             Assert.Contains("EcranResultats/", Do(p, "click RetourResultats", "show"));
+
+            // A second evaluation scores anew: with no item expected, every unticked question is right.
+            Resultats res = Find<Resultats>("Question");
+            for (int i = 0; i < 5; i++) cq.tableauQuestions[i, 10] = string.Empty;
+            res.startRepaTester = true;
+            Do(p, "wait 0");
+            Assert.Equal(5f, res.score);
         }
 
         [Fact]
