@@ -138,8 +138,9 @@ public class session : MonoBehaviour {
             float distanceY = texture.height - taillePanelInitial.y;
             Vector3 tempPos = panelRawImage.position;
 
-            // Sets the world Y to half the overflow, not an offset from the current position.
-            tempPos.y = (distanceY / 2);
+            // Offsets the image from its parent panel by half the overflow, so a reload gives the
+            // same place.
+            tempPos.y = panelImageParent.position.y + (distanceY / 2);
             panelRawImage.position = tempPos;
 
         }
@@ -154,9 +155,8 @@ public class session : MonoBehaviour {
             float distanceX = taillePanelInitial.x - texture.width;
             float distanceY = taillePanelInitial.y - texture.height;
 
-            // Enlarges by the axis with the smaller gap, so the image reaches that edge first and
-            // still fits.
-            if (distanceX < distanceY)
+            // Enlarges by the smaller ratio, so the image reaches that edge first and still fits.
+            if (taillePanelInitial.x / texture.width < taillePanelInitial.y / texture.height)
             {
                 float ratio = taillePanelInitial.x / texture.width;
                 panel.localScale = panel.localScale * ratio;
@@ -173,9 +173,9 @@ public class session : MonoBehaviour {
             float distanceX = texture.width - taillePanelInitial.x;
             float distanceY = texture.height - taillePanelInitial.y;
 
-            // Shrinks by the axis that overflows most. Example: a 1600x900 image in an 800x600
-            // panel gives 800/1600 = 0.5.
-            if (distanceX > distanceY)
+            // Shrinks by the smaller ratio, so the image fits on both axes. Example: a 1600x900
+            // image in an 800x600 panel gives 800/1600 = 0.5.
+            if (taillePanelInitial.x / texture.width < taillePanelInitial.y / texture.height)
             {
                 float ratio = taillePanelInitial.x / texture.width;
                 panel.localScale = panel.localScale * ratio;

@@ -22,6 +22,14 @@ namespace Qcm.Tests
             Assert.Contains("PanelImage/Image  raw 1006 8x8\n", screen);
             Assert.Contains("PanelImage2/Image2  raw 1006 8x8  scale 3\n", screen);
             Assert.Equal(new Vector2(8, 8), ((RectTransform)GameObject.Find("Image2").transform).sizeDelta);
+
+            // An image taller than its panel is offset from the panel by half the overflow, the same on a reload.
+            RectTransform panel = (RectTransform)GameObject.Find("PanelImage").transform;
+            panel.sizeDelta = new Vector2(400, 4);
+            panel.position = new Vector3(0, 100, 0);
+            p.Run("click ChargerImage");
+            p.Run("click ChargerImage");
+            Assert.Equal(102f, GameObject.Find("Image").transform.position.y);
         }
 
         [Fact]
