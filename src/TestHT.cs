@@ -45,8 +45,8 @@ public class TestHT : MonoBehaviour
 
         if (indexStyle >= 0)
         {
-            lstText[indexStyle] = new HyperTextStyles.Text(lstText[indexStyle].Tag, lstText[indexStyle].TextStyle, lstText[indexStyle].VerticalOffset);
-            styleSheet.SetQuadStyles(lstQuad);
+            lstText[indexStyle] = new HyperTextStyles.Text(lstText[indexStyle].Tag, myRichTextStyle, lstText[indexStyle].VerticalOffset);
+            styleSheet.SetCustomTextStyles(lstText);
         }
         else
         {
