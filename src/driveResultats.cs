@@ -250,14 +250,12 @@ public class driveResultats : MonoBehaviour
                 StartCoroutine("sendMessage");
             }
 
+            gettingResultat = false;
             if (www.error != null)
             {   //En cas d'erreur de transmission des données, on tente une nouvelle fois.
                 Debug.Log(www.error);
-                // The retry is started before the flag is cleared, so it finds the flag still set
-                // and exits without posting again.
                 StartCoroutine("sendResultat");
             }
-            gettingResultat = false;
             yield return new WaitForSeconds(0.3f);
         }
     }

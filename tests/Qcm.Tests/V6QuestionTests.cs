@@ -148,8 +148,15 @@ namespace Qcm.Tests
                         Do(p, "click Item_" + "ABCDE"[i]);
                     }
                 }
+                if (k == 4)
+                {
+                    // The first results post meets a network error; its retry must store them.
+                    Environment.SetEnvironmentVariable("QCM_SERVER", "http://127.0.0.1:1");
+                }
                 Do(p, k < 4 ? "click Suivant" : "click Terminer");
             }
+            Environment.SetEnvironmentVariable("QCM_SERVER", Server.Url);
+            Do(p, "wait 1");
             Scene(p, "resultats");
             string s = Do(p, "show");
             Assert.Contains("<noteBrute>2.7/5</noteBrute>", s);
