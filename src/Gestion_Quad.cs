@@ -45,7 +45,7 @@ public class Gestion_Quad : MonoBehaviour
         string[] values = item.Split("$"[0]);
         for (int i = 0; i < values.Length; i++)
         {
-            if (values[i].Contains("http://www"))
+            if (values[i].Contains("http://www") || values[i].Contains("https://www"))
             {
                 string nameQuad = replaceForHypertextQuad(values[i]);
                 StartCoroutine(getImageItem(values[i], nameQuad, question_cible));

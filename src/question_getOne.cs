@@ -132,7 +132,7 @@ public class question_getOne : MonoBehaviour
                 // Five answer items, indices 0 to 4.
                 for (int i = 0; i < 5; i++)
                 {
-                    if (question.Item[i].Contains("$http://www") || question.Item[i].Contains("$http://www"))
+                    if (question.Item[i].Contains("$http://www") || question.Item[i].Contains("$https://www"))
                     {
                         Debug.Log("l'item " + i +" contient une/des imlage");
                         question.Item[i] = gestion_Quad.newItemQuad(question.Item[i],question);
