@@ -27,9 +27,13 @@ public class question_getOne : MonoBehaviour
 
     public void go_QID()
     {
-        // int.Parse throws if the input is not a whole number.
+        // Nothing is fetched if the input is not a whole number.
         question = new QuestionClass();
-        StartCoroutine(getQCM(int.Parse(input.text)));
+        int id;
+        if (int.TryParse(input.text, out id))
+        {
+            StartCoroutine(getQCM(id));
+        }
     }
 
     public void affich()
@@ -38,8 +42,8 @@ public class question_getOne : MonoBehaviour
     }
 
     /// <summary>
-    /// On a network error or a failure text, this requests the same id again at once, with no
-    /// limit.
+    /// On a network error, this requests the same id again at once, with no limit; a failure text
+    /// is only logged.
     /// </summary>
     public IEnumerator getQCM(int id)
     {
@@ -151,8 +155,7 @@ public class question_getOne : MonoBehaviour
             }
             else
             {
-                Debug.Log("La page affiche: " + www.text + ",la question " + id.ToString() + "à été rechargé");
-                StartCoroutine(getQCM(id));
+                Debug.Log("La page affiche: " + www.text + ",la question " + id.ToString() + " n'a pas été chargée");
             }
 
             yield return new WaitForSeconds(0.3f);
