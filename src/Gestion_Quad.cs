@@ -30,7 +30,8 @@ public class Gestion_Quad : MonoBehaviour
 
         // The sprite covers the whole texture, with the pivot at its centre and 100 pixels per
         // unit.
-        Sprite imageToSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100);
+        Texture2D textureImage = www.texture;
+        Sprite imageToSprite = Sprite.Create(textureImage, new Rect(0, 0, textureImage.width, textureImage.height), new Vector2(0.5f, 0.5f), 100);
         // The key must match the markup written by newItemQuad: the same character replacement,
         // then lower-cased.
         name = replaceForHypertextQuad(name);

@@ -313,8 +313,7 @@ public class driveResultats : MonoBehaviour
             if (www.error != null)
             {   //En cas d'erreur de transmission des données, on tente une nouvelle fois.
                 Debug.Log(www.error);
-                // sendMail is never reset, so this retry exits at once and the message is not sent
-                // again.
+                sendMail = false;
                 StartCoroutine("sendMessage");
             }
         }
