@@ -302,7 +302,7 @@ public class CreatQuestion : MonoBehaviour
                 Debug.Log(www.error.ToString());
                 Debug.Log("Les id ont été rechargé");
                 gettingId = false;
-                buttonGetID();
+                StartCoroutine(getId(gettingId, chapitre, limitte));
             }
             else
             {
@@ -329,7 +329,7 @@ public class CreatQuestion : MonoBehaviour
                 {
                     Debug.Log("Recharge car la page affiche: " + www.text);
                     gettingId = false;
-                    buttonGetID();
+                    StartCoroutine(getId(gettingId, chapitre, limitte));
                 }
 
                 // Question loading starts only once the last slot is filled, that is after every

@@ -91,6 +91,16 @@ namespace Qcm.Tests
             Assert.All(Enumerable.Range(0, 10), i => Assert.Equal(cq.idTab[i].ToString(), cq.tableauQuestions[i, 0]));
             Assert.Equal("Liaisons chimiques", cq.tableauQuestions[9, 2]);
             Assert.Contains("TexteQCM  \"" + cq.idTab[0] + "UE1 ChimieAtomistique", Do(p, "click AfficheQCM", "show"));
+
+            // Id requests that fail (server unreachable) are asked again for their own chapter only.
+            p = Login("etudiant1", "pass1");
+            Do(p, "click Chapitre(Clone)", "click Chapitre(Clone)#2");
+            System.Environment.SetEnvironmentVariable("QCM_SERVER", "http://127.0.0.1:1");
+            Find<Button>("Valider").onClick.Invoke();
+            System.Environment.SetEnvironmentVariable("QCM_SERVER", Server.Url);
+            Assert.Contains("Titre  \"Question n°: 1 (Id = ", Do(p, "wait 1", "show"));
+            Assert.Equal(new[] { "Atomistique", "Atomistique", "Liaisons chimiques", "Liaisons chimiques", "Liaisons chimiques" },
+                Enumerable.Range(0, 5).Select(i => Find<CreatQuestion>("Question").tableauQuestions[i, 2]));
         }
 
         [Fact]
