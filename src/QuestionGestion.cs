@@ -75,11 +75,13 @@ public class QuestionGestion : MonoBehaviour
             
            image.texture = textureCurrent;
             afficheFenetreUpdate = true;
+            closeFenetreUpdate = false;
 
         }
         else
         {
             closeFenetreUpdate = true;
+            afficheFenetreUpdate = false;
         }
 
 		elementQuestion [0].text = "Question n°: " + numeroQuestion + " (Id = " + creatQuestion.tableauQuestions[indexNumeroQuestion, 0] + ")";

@@ -113,6 +113,11 @@ namespace Qcm.Tests
             string s = Do(p, "set Zoom 2", "show");
             Assert.Contains("Titre  \"Question n°: 16 (Id = 44)\"", s);
             Assert.Contains("ImageEnonce  raw q1 8x8  scale 2", s);
+            // Leaving it before its image panel has opened, then coming back, still shows the image.
+            Do(p, "click Precedent");
+            Find<Button>("Suivant").onClick.Invoke();
+            Host.Step();
+            Assert.Contains("ImageEnonce  raw q1", Do(p, "click Precedent", "click Suivant", "show"));
             Assert.Contains("<quad class=\"http___www_qcm_test_images_q2_png\">", Do(p, "click Suivant", "show"));
             s = Do(p, "click Suivant", "click ItemB", "show");
             Assert.Contains("EnonceTeX  tex \"Calculer \\Delta H", s);
