@@ -276,7 +276,7 @@ public class CanvasGestion : MonoBehaviour
         else if (elementAffichage[19].activeSelf == true)
         {
             questionGestion.indexNumeroQuestion = questionGestionVertical.indexNumeroQuestion;
-            for (int i = 0; i < gestionItemVertical.toggle.Length; i++)
+            for (int i = 0; i < gestionItem.toggle.Length; i++)
             {
                 gestionItem.toggle[i].isOn = gestionItemVertical.toggle[i].isOn;
             }

@@ -292,8 +292,8 @@ public class LoginV4 : MonoBehaviour
                     if (canvasGestion.tabSemestre[canvasGestion.tabSemestre.Length - 1] != string.Empty && canvasGestion.table[canvasGestion.table.Length - 1] != string.Empty && canvasGestion.tabUE[canvasGestion.tabUE.Length - 1] != string.Empty)
                     {
                        canvasGestion.indiceAffichage = 2;
-                        gettingElementUI = false;
                     }
+                    gettingElementUI = false;
                 }
                 else
                 {
