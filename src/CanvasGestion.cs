@@ -27,6 +27,7 @@ public class CanvasGestion : MonoBehaviour
     public int indexCurentQuestion;
 
     public RectTransform imageattenteRect;
+    private float angleAttente;
 
     /// <summary>
     /// -1 matches no screen, so the first Update always applies the starting screen.
@@ -124,7 +125,8 @@ public class CanvasGestion : MonoBehaviour
 
         if (indiceAffichage == 0)
         {   
-            imageattenteRect.transform.localRotation=new Quaternion(imageattenteRect.transform.localRotation.x, imageattenteRect.transform.localRotation.y, imageattenteRect.transform.localRotation.z + 2, imageattenteRect.transform.localRotation.w);
+            angleAttente += 2;
+            imageattenteRect.transform.localRotation = Quaternion.Euler(0, 0, angleAttente);
         }
     }
 

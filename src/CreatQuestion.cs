@@ -433,6 +433,7 @@ public class CreatQuestion : MonoBehaviour
             {
                 Debug.Log("La page affiche: " + www.text + ",la question " + id.ToString() + "à été rechargé");
                 StartCoroutine(getQCM(tableCible, id, ligneId, quadBool));
+                yield break;
             }
 
             // Questions with an image report the first question as loaded once the image arrives;
@@ -468,8 +469,11 @@ public class CreatQuestion : MonoBehaviour
         WWW www = new WWW(imgUrl);
         yield return www;
         tableauTexture2D[ligneId] = www.texture;
-        // Set after any image, not only row 0.
-        premierQuestionChargee = true;
+        // Only the first question's image marks it loaded.
+        if (ligneId == 0)
+        {
+            premierQuestionChargee = true;
+        }
     }
 
     IEnumerator getImageItem(string imgUrl, string name)

@@ -120,7 +120,7 @@ public class QuestionGestion : MonoBehaviour
                     {
                         elementQuestion[i].gameObject.SetActive(true);
                         elementQuestionTexDraw[i].gameObject.SetActive(false);
-                        elementQuestion[i].text = creatQuestion.tableauQuestions[indexNumeroQuestion, i + 3];
+                        elementQuestion[i].text = replaceForHypertext(creatQuestion.tableauQuestions[indexNumeroQuestion, i + 3]);
                     }
                 }
             }
@@ -137,7 +137,7 @@ public class QuestionGestion : MonoBehaviour
                 {
                     elementQuestion[i].gameObject.SetActive(true);
                     elementQuestionTexDraw[i].gameObject.SetActive(false);
-                    elementQuestion[i].text = creatQuestion.tableauQuestions[indexNumeroQuestion, i + 3];
+                    elementQuestion[i].text = replaceForHypertext(creatQuestion.tableauQuestions[indexNumeroQuestion, i + 3]);
                 }
             }
 
@@ -240,7 +240,7 @@ public class QuestionGestion : MonoBehaviour
             tailleImageBis.x = texture.width;
             tailleImageBis.y = texture.height;
         }
-        else if (texture.height > texture.width)
+        else if (texture.height * taillePanelInitial.x > texture.width * taillePanelInitial.y)
         {
             if (texture.height >= taillePanelInitial.y)
             {
