@@ -302,7 +302,7 @@ public class CreatQuestion : MonoBehaviour
                 Debug.Log(www.error.ToString());
                 Debug.Log("Les id ont été rechargé");
                 gettingId = false;
-                buttonGetID();
+                StartCoroutine(getId(gettingId, chapitre, limitte));
             }
             else
             {
@@ -329,7 +329,7 @@ public class CreatQuestion : MonoBehaviour
                 {
                     Debug.Log("Recharge car la page affiche: " + www.text);
                     gettingId = false;
-                    buttonGetID();
+                    StartCoroutine(getId(gettingId, chapitre, limitte));
                 }
 
                 // Question loading starts only once the last slot is filled, that is after every
@@ -433,6 +433,7 @@ public class CreatQuestion : MonoBehaviour
             {
                 Debug.Log("La page affiche: " + www.text + ",la question " + id.ToString() + "à été rechargé");
                 StartCoroutine(getQCM(tableCible, id, ligneId, quadBool));
+                yield break;
             }
 
             // Questions with an image report the first question as loaded once the image arrives;
@@ -468,8 +469,11 @@ public class CreatQuestion : MonoBehaviour
         WWW www = new WWW(imgUrl);
         yield return www;
         tableauTexture2D[ligneId] = www.texture;
-        // Set after any image, not only row 0.
-        premierQuestionChargee = true;
+        // Only the first question's image marks it loaded.
+        if (ligneId == 0)
+        {
+            premierQuestionChargee = true;
+        }
     }
 
     IEnumerator getImageItem(string imgUrl, string name)
