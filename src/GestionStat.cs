@@ -111,23 +111,23 @@ public class GestionStat : MonoBehaviour
 
 			// The mark is out of 20. The two layout elements share the bar width, so a mark of 14
 			// gives 0.7 filled and 0.3 empty.
-			float coef = float.Parse(tabText[1].text) / 20f;
+			float coef = float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) / 20f;
 
 			// Colour bands are 0–5, above 5 to 10, above 10 to 15, and above 15 to 20. A mark
 			// outside 0–20 keeps the prefab's default colour.
-			if(float.Parse(tabText[1].text) <= 5f){
+			if(float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) <= 5f){
 
 				tabImgBand[2].color = new Color32(255, 81, 87, 255);
 
-			} else if(float.Parse(tabText[1].text) > 5f && float.Parse(tabText[1].text) <= 10f) {
+			} else if(float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) > 5f && float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) <= 10f) {
 
 				tabImgBand[2].color = new Color32(255, 164, 71, 255);
 
-			} else if(float.Parse(tabText[1].text) > 10f && float.Parse(tabText[1].text) <= 15f) {
+			} else if(float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) > 10f && float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) <= 15f) {
 
 				tabImgBand[2].color = new Color32(229, 212, 125, 255);
 
-			} else if(float.Parse(tabText[1].text) > 15f && float.Parse(tabText[1].text) <= 20f) {
+			} else if(float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) > 15f && float.Parse(tabText[1].text, System.Globalization.CultureInfo.InvariantCulture) <= 20f) {
 
 				tabImgBand[2].color = new Color32(60, 171, 153, 255);
 
@@ -152,7 +152,7 @@ public class GestionStat : MonoBehaviour
     IEnumerator ToGetStat(string loginCible, string filiere)
 	{
 		// The flag blocks a second request from starting while one is in flight. It is cleared
-		// only after the 0.3 s delay at the end.
+		// after the 0.3 s delay at the end, or just before a retry.
 		if(!gettingStat){
 			gettingStat = true;
 			WWWForm form = new WWWForm();
@@ -167,7 +167,9 @@ public class GestionStat : MonoBehaviour
 		  	{
 				Debug.Log(www.error.ToString());
 				Debug.Log("Les stats ont été rechargé");
+				gettingStat = false;
 				StartCoroutine(ToGetStat(loginCible, filiere));
+				yield break;
 			} else {
 				if(www.text != "failed" && www.text != "<HTML></HTML> ()"){
 
@@ -201,7 +203,9 @@ public class GestionStat : MonoBehaviour
 
 				} else {
 					Debug.Log("La page affiche: " + www.text + ", les stats ont été rechargé");
+					gettingStat = false;
 					StartCoroutine(ToGetStat(loginCible, filiere));
+					yield break;
 				}
 			}
 			yield return new WaitForSeconds(0.3f);
@@ -325,7 +329,7 @@ public class GestionStat : MonoBehaviour
 		{
 			if(tabMoyNombreQuestion[i,2] != "0" && tabMoyNombreQuestion[i,2] != string.Empty && tabMoyNombreQuestion[i,2] != " "){
 				nUE = nUE + 1;
-				somme = somme + float.Parse(tabMoyNombreQuestion[i,1]);
+				somme = somme + float.Parse(tabMoyNombreQuestion[i,1], System.Globalization.CultureInfo.InvariantCulture);
 				nombreQuestionS1 = nombreQuestionS1 + int.Parse(tabMoyNombreQuestion[i,2]);
 			}
 			
@@ -333,8 +337,8 @@ public class GestionStat : MonoBehaviour
 
 		// This is the unweighted mean of the unit averages, rounded to 2 decimals. Units with 12
 		// and 16 give 14, whatever their question counts. Only units that have questions are
-		// counted.
-		moyenneS1 = System.Math.Round((double)(somme / nUE), 2);
+		// counted; with none the mean is 0.
+		moyenneS1 = nUE == 0 ? 0 : System.Math.Round((double)(somme / nUE), 2);
 
     }
 
@@ -349,13 +353,13 @@ public class GestionStat : MonoBehaviour
 		{
 			if(tabMoyNombreQuestion[i,2] != "0" && tabMoyNombreQuestion[i,2] != string.Empty && tabMoyNombreQuestion[i,2] != " "){
 				nUE = nUE + 1;
-				somme = somme + float.Parse(tabMoyNombreQuestion[i,1]);
+				somme = somme + float.Parse(tabMoyNombreQuestion[i,1], System.Globalization.CultureInfo.InvariantCulture);
 				nombreQuestionS2 = nombreQuestionS2 + int.Parse(tabMoyNombreQuestion[i,2]);
 			}
 			
 		}
 
-		moyenneS2 = System.Math.Round((double)(somme / nUE), 2);
+		moyenneS2 = nUE == 0 ? 0 : System.Math.Round((double)(somme / nUE), 2);
 
     }
 
