@@ -179,9 +179,9 @@ public class GestionStatPromo : MonoBehaviour
 
                 for (int j = 2; j < text.Length; j++)
                 {
-                    // For S2 the offset j+3 assumes two S1 units: j = 2 maps to column 5, the
-                    // third unit overall. A different Length_UES1 would shift the columns.
-                    text[j].text = testSiNull((valeurs[i][j + 3]).ToString() + " (" + (valeurs[i][(j + 3) + nbrUE + 2]).ToString() + ")");
+                    // For S2 the units follow the Length_UES1 S1 units: j = 2 maps to column
+                    // Length_UES1+1, the first S2 unit.
+                    text[j].text = testSiNull((valeurs[i][j - 1 + limitteUE_S1_S2]).ToString() + " (" + (valeurs[i][(j - 1 + limitteUE_S1_S2) + nbrUE + 2]).ToString() + ")");
                 }
             }
         }
@@ -289,18 +289,21 @@ public class GestionStatPromo : MonoBehaviour
                     string[] texSplit = System.Text.RegularExpressions.Regex.Split(text, splitEtud);
                     etudiants = new string[texSplit.Length - 1];
                     spriteEtudiant = new Sprite[etudiants.Length];
+                    string[] urlPhotos = new string[etudiants.Length];
                     for (int i = 0; i < texSplit.Length - 1; i++)
                     {
                         string[] texSplitPhoto = System.Text.RegularExpressions.Regex.Split(texSplit[i], splitPhoto);
                         etudiants[i] = texSplitPhoto[0];
-                        // The photo prefab gets index i before the sort below, so its button
-                        // points to the name at that position after sorting.
-                        CreatePreab_Photo(photo, prefab_Photo, i, texSplitPhoto[1]);
+                        urlPhotos[i] = texSplitPhoto[1];
                     }
 
-                    // Sorting here reorders names relative to the photo buttons created above,
-                    // while ToGetStat rows later use the sorted order.
-                    System.Array.Sort(etudiants);
+                    // The photo URLs are sorted with the names and the photo prefabs made after,
+                    // so each photo's index is that of its name in the sorted order ToGetStat rows use.
+                    System.Array.Sort(etudiants, urlPhotos);
+                    for (int i = 0; i < etudiants.Length; i++)
+                    {
+                        CreatePreab_Photo(photo, prefab_Photo, i, urlPhotos[i]);
+                    }
                 }
                 else
                 {
@@ -320,6 +323,9 @@ public class GestionStatPromo : MonoBehaviour
                 // Row layout with nbrUE = 4: 1 index + 4 averages + 2 means + 4 counts + 2 totals
                 // = 13 = 4*2+5.
                 valeurs[i] = new float[(nbrUE * 2 + 5)];
+                // Stores the original index so the name can still be found after the row array is
+                // sorted.
+                valeurs[i][0] = i;
             }
             switchSemestre("S1");
         }
@@ -365,14 +371,13 @@ public class GestionStatPromo : MonoBehaviour
                     }
                 }
 
-                // Stores the original index so the name can still be found after the row array is
-                // sorted.
-                valeurs[ligne][0] = ligne;
+                // The rows may have been sorted since the request; the student's row is the one
+                // holding its index in column 0.
+                ligne = System.Array.FindIndex(valeurs, v => v[0] == ligne);
                 for (int iA = 0; iA < tab.GetLength(0); iA++)
                 {
-                    // float.Parse uses the current culture, so the decimal separator in the
-                    // response must match it.
-                    valeurs[ligne][iA + 1] = float.Parse(tab[iA, 0]);
+                    // The server sends dot decimals, whatever the device's culture.
+                    valeurs[ligne][iA + 1] = float.Parse(tab[iA, 0], System.Globalization.CultureInfo.InvariantCulture);
                     valeurs[ligne][(iA + (nbrUE + 3))] = float.Parse(tab[iA, 1]);
                 }
                 valeurs[ligne][nbrUE + 1] = calculeMoyS1(ligne);
@@ -404,7 +409,7 @@ public class GestionStatPromo : MonoBehaviour
     }
 
     /// <summary>
-    /// Mean over S1 units that have at least one answer. If none has, the result is 0/0 = NaN.
+    /// Mean over S1 units that have at least one answer. If none has, the result is 0.
     /// </summary>
     float calculeMoyS1(int ligne)
     {
@@ -420,7 +425,7 @@ public class GestionStatPromo : MonoBehaviour
                 moy += valeurs[ligne][i];
             }
         }
-        float moyRetour = moy / nbrMoy;
+        float moyRetour = nbrMoy == 0 ? 0 : moy / nbrMoy;
         return moyRetour;
     }
     float calculeMoyS2(int ligne)
@@ -436,7 +441,7 @@ public class GestionStatPromo : MonoBehaviour
                 moy += valeurs[ligne][i];
             }
         }
-        float moyRetour = moy / nbrMoy;
+        float moyRetour = nbrMoy == 0 ? 0 : moy / nbrMoy;
         return moyRetour;
     }
 
@@ -604,7 +609,7 @@ public class GestionStatPromo : MonoBehaviour
 
                 for (int j = 2; j < text.Length; j++)
                 {
-                    text[j].text = testSiNull((valeurs[i][j + 3]).ToString() + " (" + (valeurs[i][(j + 3) + nbrUE + 2]).ToString() + ")");
+                    text[j].text = testSiNull((valeurs[i][j - 1 + limitteUE_S1_S2]).ToString() + " (" + (valeurs[i][(j - 1 + limitteUE_S1_S2) + nbrUE + 2]).ToString() + ")");
                 }
             }
         }
