@@ -177,8 +177,12 @@ public class GestionModif : MonoBehaviour {
 	public void getQuestionToModif()
 	{
 		newQuestion();
-		// Throws if the id field is empty or not a number.
-		StartCoroutine(getQCM(choixId[1].text, int.Parse(choixId[0].text), 0, false));
+		int id;
+		// Nothing is fetched while the id field is empty or not a number.
+		if (int.TryParse(choixId[0].text, out id))
+		{
+			StartCoroutine(getQCM(choixId[1].text, id, 0, false));
+		}
 
 	}
 

@@ -271,6 +271,11 @@ public class GestionRecherche : MonoBehaviour {
 				// The reply is expected to end with the separator, so the last split part is empty
 				// and not counted; "a<quest>b<quest>" gives 2.
 				nombreQuestion.text = "Nbr Question: " + (tabLigneData.Length -1).ToString();
+				// The rows of an earlier search are destroyed before the new ones are made.
+				for (int i = 0; question_PrefabTab != null && i < question_PrefabTab.Length; i++)
+				{
+					Destroy(question_PrefabTab[i]);
+				}
 				// 23 columns per row; a row splitting into more than 23 parts throws.
 				tableauQuestions = new string[tabLigneData.Length,23];
 				question_PrefabTab = new GameObject[tabLigneData.Length];
