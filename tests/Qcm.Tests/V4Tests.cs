@@ -168,7 +168,12 @@ namespace Qcm.Tests
         {
             Player.Session p = Quiz("etudiant1", "pass1");
             Answer(p, true);
-            string s = Do(p, "click Options", "click MesStats", "show");
+            // A stats request that fails is sent again until it gets through.
+            Do(p, "click Options");
+            System.Environment.SetEnvironmentVariable("QCM_SERVER", Server.Url + "/horsligne");
+            Do(p, "click MesStats");
+            System.Environment.SetEnvironmentVariable("QCM_SERVER", Server.Url);
+            string s = Do(p, "wait 1", "show");
             Assert.Contains("Nom  \"UE1 Chimie\"\n        Moyenne  \"20\"\n        Nombre  \"5\"", s);
             Assert.Contains("Nom  \"UE2 Biologie cellulaire\"\n        Moyenne  \"<i>Aucune question renseignée</i>\"", s);
             Assert.Contains("MoyenneSemestre  \"<noteBrute>20</noteBrute>\"", s);
@@ -177,6 +182,7 @@ namespace Qcm.Tests
             Assert.Contains("Nom  \"UE5 Anatomie\"", s);
             Assert.DoesNotContain("UE1 Chimie", s);
             Assert.Contains("FondS2  img", s);
+            Assert.Contains("MoyenneSemestre  \"<noteBrute>0</noteBrute>\"", s);
             s = Do(p, "click RechargerStats", "show");
             Assert.Contains("Moyenne  \"20\"", s);
             Assert.Contains("FondS1  img", s);
@@ -186,27 +192,49 @@ namespace Qcm.Tests
         public void Job07_ClassStats_PhotosRowsSortAndStudentStats()
         {
             Answer(Quiz("etudiant1", "pass1"), true);
-            Player.Session p = Login("admin", "admin");
-            string s = Do(p, "click Options", "click StatsPromotion", "show");
-            Assert.Contains("Photo(Clone)  \"etudiant1\"  [button]\n          ImagePhoto  img etudiant", s);
-            Assert.Contains("Photo(Clone)  \"etudiant3\"", s);
-            Assert.Contains("EnTeteUE(Clone)  \"UE4 Biostatistiques\"", s);
-            Assert.Contains("LignePromo(Clone)/\n          Moyenne  \"20\"\n          Nombre  \"5\"\n          ValeurUE(Clone)  \"20 (5)\"", s);
-            s = Do(p, "click EnTeteUE(Clone)", "show");
-            Assert.True(s.IndexOf("Nom  \"etudiant1\"") < s.IndexOf("Nom  \"etudiant2\""));
-            s = Do(p, "click EnTeteUE(Clone)", "show");
-            Assert.True(s.IndexOf("Nom  \"etudiant1\"") > s.IndexOf("Nom  \"etudiant2\""));
-            string premier = Regex.Match(s, "LigneEtudiant\\(Clone\\)/\n *Nom  \"([^\"]*)\"").Groups[1].Value;
-            Do(p, "click VoirStats");
-            Assert.Equal(premier, Find<GestionStat>("Statistiques").loginToTest);
-            Do(p, "click RetourPromo");
-            s = Do(p, "click PromoS2", "show");
-            Assert.Contains("EnTeteUE(Clone)  \"UE5 Anatomie\"", s);
-            Assert.DoesNotContain("ValeurUE(Clone)  \"20 (5)\"", s);
-            s = Do(p, "click PromoS1", "click Photo(Clone)", "show");
-            Assert.Contains("RetourPromo  \"Retour\"  [button]", s);
-            Assert.Contains("Moyenne  \"20\"", s);
-            Assert.Contains("StatsPromo/", Do(p, "click RetourPromo", "show"));
+            // Two wrong items on etudiant3's first question: 4.2/5, 16.8/20.
+            Player.Session e = Quiz("etudiant3", "pass3");
+            foreach (char c in "abcde".Except(Find<CreatQuestion>("Question").tableauQuestions[0, 10]).Take(2)) Do(e, "click Item" + char.ToUpper(c));
+            Answer(e, true);
+            // The server's dot decimals are read the same on a device with comma decimals.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            try
+            {
+                Player.Session p = Login("admin", "admin");
+                string s = Do(p, "click Options", "click StatsPromotion", "show");
+                Assert.Contains("Photo(Clone)  \"etudiant1\"  [button]\n          ImagePhoto  img etudiant", s);
+                Assert.Contains("Photo(Clone)  \"etudiant3\"", s);
+                Assert.Contains("EnTeteUE(Clone)  \"UE4 Biostatistiques\"", s);
+                Assert.Contains("LignePromo(Clone)/\n          Moyenne  \"20\"\n          Nombre  \"5\"\n          ValeurUE(Clone)  \"20 (5)\"", s);
+                Assert.Contains("ValeurUE(Clone)  \"16,8 (5)\"", s);
+                s = Do(p, "click EnTeteUE(Clone)", "show");
+                Assert.True(s.IndexOf("Nom  \"etudiant1\"") < s.IndexOf("Nom  \"etudiant2\""));
+                s = Do(p, "click EnTeteUE(Clone)", "show");
+                Assert.True(s.IndexOf("Nom  \"etudiant1\"") > s.IndexOf("Nom  \"etudiant2\""));
+                string premier = Regex.Match(s, "LigneEtudiant\\(Clone\\)/\n *Nom  \"([^\"]*)\"").Groups[1].Value;
+                // A student with no answer has a semester mean of 0.
+                Assert.Contains("MoyenneSemestre  \"<noteBrute>0</noteBrute>\"", Do(p, "click VoirStats", "show"));
+                Assert.Equal(premier, Find<GestionStat>("Statistiques").loginToTest);
+                Do(p, "click RetourPromo");
+                s = Do(p, "click PromoS2", "show");
+                Assert.Contains("EnTeteUE(Clone)  \"UE5 Anatomie\"", s);
+                Assert.DoesNotContain("ValeurUE(Clone)  \"20 (5)\"", s);
+                s = Do(p, "click PromoS1", "click Photo(Clone)", "show");
+                Assert.Contains("RetourPromo  \"Retour\"  [button]", s);
+                Assert.Contains("Moyenne  \"20\"", s);
+                Assert.Contains("StatsPromo/", Do(p, "click RetourPromo", "show"));
+                // Each photo opens the stats of the student it names, though the server's list is not sorted.
+                s = Do(p, "click Photos", "show");
+                string nom = Regex.Matches(s, "Photo\\(Clone\\)  \"([^\"]*)\"")[2].Groups[1].Value;
+                s = Do(p, "click Photo(Clone)#3", "show");
+                Assert.Equal(nom, Find<GestionStat>("Statistiques").loginToTest);
+                Assert.Contains("Moyenne  \"16.8\"", s);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -258,8 +286,10 @@ namespace Qcm.Tests
             Assert.Contains("Champ_id  input \"42\"", s);
             Assert.Contains("Champ_reponse  input \"de\"", s);
             Assert.Contains("EcranRecherche/", Do(p, "click RetourModif", "show"));
-            // A removed row's text is no longer sent.
-            Assert.Contains("NombreResultats  \"Nbr Question: 3\"", Do(p, "click Supprimer#2", "click Rechercher", "show"));
+            // A removed row's text is no longer sent; the earlier search's rows go.
+            s = Do(p, "click Supprimer#2", "click Rechercher", "show");
+            Assert.Contains("NombreResultats  \"Nbr Question: 3\"", s);
+            Assert.Equal(3, s.Split("LigneQuestion(Clone)").Length - 1);
         }
 
         [Fact]
